@@ -28,6 +28,6 @@ public class Rotate : MonoBehaviour {
   }
 
   public virtual void Update () {
-    transform.Rotate( rotation * Time.deltaTime );
+    transform.Rotate( rotation * Time.deltaTime, local ? Space.Self : Space.World );
   }
 }

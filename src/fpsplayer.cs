@@ -54,8 +54,8 @@ public class fpsplayer : MonoBehaviour
 	float eraseTextAfter = 0f;
 	bool textErased = false;
 
-	public MouseLook CameraLook;
-	public MouseLook BodyLook;
+	public MouseLookOmni2 CameraLook;
+	public MouseLookOmni2 BodyLook;
 
 	private planetscanner scannerWeapon;
 	MouseRaycaster aim;

@@ -725,7 +725,7 @@ public class mapgeneration : MonoBehaviour
         currentNPC = Instantiate(npcPrefab);
         currentNPC.transform.SetParent(transform, true);
 
-        Npc n = currentNPC.GetComponent<Npc>();
+        npc n = currentNPC.GetComponent<npc>();
         n.TargetPos = SpaceShip.player.transform;
         n.mapgen = this;
         // The NPC paths over the same grid built in Start.

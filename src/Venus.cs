@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Venus : MonoBehaviour
+{
+    public Color skyColor;
+}

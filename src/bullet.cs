@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class bullet : MonoBehaviour
+{
+    public float energy = 25;
+    // The player who fired it; NPC bullets have none.
+    [HideInInspector] public fpsplayer host;
+
+    void OnCollisionEnter(Collision col)
+    {
+        // A bolt spawned inside its own shooter's collider does not hit them.
+        if (host != null && col.gameObject == host.gameObject)
+            return;
+
+        npc n = col.gameObject.GetComponent<npc>();
+        if (n != null && host != null && !n.IsDead)
+        {
+            n.Hit(energy, host, col.GetContact(0).point);
+            host.TriggerHitMarker(n.IsDead);
+        }
+
+        thruster t = col.gameObject.GetComponent<thruster>();
+        if (t != null)
+            t.Hit(energy);
+
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,190 @@
+// Stand-in for Unity's Gradient and AnimationCurve (UnityEngine): keyed colour blending and cubic Hermite float curves.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+
+    [Serializable]
+    public struct GradientAlphaKey
+    {
+        public float alpha;
+        public float time;
+        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+    }
+
+    [Serializable]
+    public class Gradient
+    {
+        GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+        GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+        public GradientColorKey[] colorKeys
+        {
+            get => (GradientColorKey[])m_ColorKeys.Clone();
+            set
+            {
+                var k = value == null ? new GradientColorKey[0] : (GradientColorKey[])value.Clone();
+                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
+                m_ColorKeys = k;
+            }
+        }
+
+        public GradientAlphaKey[] alphaKeys
+        {
+            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
+            set
+            {
+                var k = value == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])value.Clone();
+                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
+                m_AlphaKeys = k;
+            }
+        }
+
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
+        {
+            this.colorKeys = colorKeys;
+            this.alphaKeys = alphaKeys;
+        }
+
+        public Color Evaluate(float time)
+        {
+            Color c = Color.white;
+            var ck = m_ColorKeys;
+            if (ck.Length > 0)
+            {
+                if (time <= ck[0].time) c = ck[0].color;
+                else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
+                else
+                {
+                    int i = 0;
+                    while (time > ck[i + 1].time) i++;
+                    float span = ck[i + 1].time - ck[i].time;
+                    c = Color.LerpUnclamped(ck[i].color, ck[i + 1].color, span > 0f ? (time - ck[i].time) / span : 1f);
+                }
+            }
+            float alpha = 1f;
+            var ak = m_AlphaKeys;
+            if (ak.Length > 0)
+            {
+                if (time <= ak[0].time) alpha = ak[0].alpha;
+                else if (time >= ak[ak.Length - 1].time) alpha = ak[ak.Length - 1].alpha;
+                else
+                {
+                    int i = 0;
+                    while (time > ak[i + 1].time) i++;
+                    float span = ak[i + 1].time - ak[i].time;
+                    alpha = Mathf.LerpUnclamped(ak[i].alpha, ak[i + 1].alpha, span > 0f ? (time - ak[i].time) / span : 1f);
+                }
+            }
+            c.a = alpha;
+            return c;
+        }
+    }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        Keyframe[] m_Keys;
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public AnimationCurve() { m_Keys = new Keyframe[0]; }
+
+        public Keyframe[] keys
+        {
+            get => (Keyframe[])m_Keys.Clone();
+            set
+            {
+                var k = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
+                m_Keys = k;
+            }
+        }
+
+        public int length => m_Keys.Length;
+
+        public Keyframe this[int index] => m_Keys[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+
+        // Returns the new key's index, or -1 when a key already exists at that time (as Unity does).
+        public int AddKey(Keyframe key)
+        {
+            foreach (var k in m_Keys) if (k.time == key.time) return -1;
+            var list = new List<Keyframe>(m_Keys) { key };
+            list.Sort((p, q) => p.time.CompareTo(q.time));
+            m_Keys = list.ToArray();
+            for (int i = 0; i < m_Keys.Length; i++) if (m_Keys[i].time == key.time) return i;
+            return -1;
+        }
+
+        public int MoveKey(int index, Keyframe key)
+        {
+            RemoveKey(index);
+            return AddKey(key);
+        }
+
+        public void RemoveKey(int index)
+        {
+            var list = new List<Keyframe>(m_Keys);
+            list.RemoveAt(index);
+            m_Keys = list.ToArray();
+        }
+
+        public float Evaluate(float time)
+        {
+            var k = m_Keys;
+            if (k.Length == 0) return 0f;
+            if (time <= k[0].time) return k[0].value;
+            if (time >= k[k.Length - 1].time) return k[k.Length - 1].value;
+            int i = 0;
+            while (time > k[i + 1].time) i++;
+            Keyframe a = k[i], b = k[i + 1];
+            float dt = b.time - a.time;
+            if (dt <= 0f) return b.value;
+            float m0 = a.outTangent, m1 = b.inTangent;
+            if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value; // stepped key
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            float h00 = 2f * s3 - 3f * s2 + 1f, h10 = s3 - 2f * s2 + s, h01 = -2f * s3 + 3f * s2, h11 = s3 - s2;
+            return h00 * a.value + h10 * dt * m0 + h01 * b.value + h11 * dt * m1;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, tangent, tangent), new Keyframe(timeEnd, valueEnd, tangent, tangent));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+            => new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
+    }
+}
