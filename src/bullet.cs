@@ -8,10 +8,6 @@ public class bullet : MonoBehaviour
 
     void OnCollisionEnter(Collision col)
     {
-        // A bolt spawned inside its own shooter's collider does not hit them.
-        if (host != null && col.gameObject == host.gameObject)
-            return;
-
         npc n = col.gameObject.GetComponent<npc>();
         if (n != null && host != null && !n.IsDead)
         {

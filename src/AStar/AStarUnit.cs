@@ -12,9 +12,6 @@ public class AStarUnit : MonoBehaviour
     [HideInInspector] public float curSpeed;
     [HideInInspector] public bool isFollowing;
 
-    // Waypoints closer than this in XZ count as reached.
-    const float reachDistance = 0.05f;
-
     Transform target;
     AStar.AStarPath pathfinder;
     List<Vector3> path;
@@ -49,7 +46,8 @@ public class AStarUnit : MonoBehaviour
         transform.position = Vector3.MoveTowards(transform.position, goal, speed * Time.deltaTime);
         curSpeed = speed;
 
-        if ((goal - transform.position).magnitude <= reachDistance)
+        // MoveTowards lands exactly on the goal once it is within a step.
+        if (transform.position == goal)
         {
             waypointIndex++;
             isFollowing = waypointIndex < path.Count;
