@@ -161,8 +161,11 @@ public class MainScene
 
         h.walls = new[] { 1, -1 }.Select(side =>
         {
-            var wall = Obj("Wall", t, new Vector3(side * 5, 2.5f, 0), new Vector3(0, side * 90, 0));
-            wall.AddComponent<BoxCollider>().size = new Vector3(floorSize, 5, 0.2f);
+            // Pivot on the floor, as a wall mesh's is: what mapgeneration mounts on it (vendors) stands on the floor.
+            var wall = Obj("Wall", t, new Vector3(side * 5, 0, 0), new Vector3(0, side * 90, 0));
+            var box = wall.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 2.5f, 0);
+            box.size = new Vector3(floorSize, 5, 0.2f);
             return wall;
         }).ToArray();
         h.windows = new[] { 1, -1 }.Select(side =>

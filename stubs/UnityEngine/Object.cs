@@ -106,9 +106,9 @@ namespace UnityEngine
             map[src.transform] = go.transform;
             Transform t = go.transform, st = src.transform;
             if (parent != null) t.AttachTo(parent);
-            t.m_LocalPosition = st.m_LocalPosition;
-            t.m_LocalRotation = st.m_LocalRotation;
-            t.m_LocalScale = st.m_LocalScale;
+            t.localPosition = st.m_LocalPosition;
+            t.localRotation = st.m_LocalRotation;
+            t.localScale = st.m_LocalScale;
             foreach (var c in src.m_Components)
             {
                 if (c is Transform) continue;

@@ -14,6 +14,10 @@ namespace UnityEngine
         internal Vector3 m_LocalScale = Vector3.one;
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
+        // Any change to any transform moves the epoch on, so a cached world map is only used while none has changed.
+        internal static int s_Epoch;
+        int m_AffineEpoch = -1;
+        (Vector3 x, Vector3 y, Vector3 z, Vector3 o) m_Affine;
 
         internal Transform() { }
 
@@ -49,6 +53,7 @@ namespace UnityEngine
 
         internal void AttachTo(Transform p)
         {
+            s_Epoch++;
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
             p?.m_Children.Add(this);
@@ -66,15 +71,15 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value.normalized; }
-        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
+        public Vector3 localPosition { get => m_LocalPosition; set { s_Epoch++; m_LocalPosition = value; } }
+        public Quaternion localRotation { get => m_LocalRotation; set { s_Epoch++; m_LocalRotation = value.normalized; } }
+        public Vector3 localScale { get => m_LocalScale; set { s_Epoch++; m_LocalScale = value; } }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
             get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
-            set => m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
+            set => localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
@@ -105,6 +110,27 @@ namespace UnityEngine
             Vector3 inParent = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition);
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+        }
+
+        // The local-to-world map as three scaled axes and an origin, composed down the parent chain.
+        internal (Vector3 x, Vector3 y, Vector3 z, Vector3 o) Affine()
+        {
+            if (m_AffineEpoch != s_Epoch)
+            {
+                m_Affine = ComputeAffine();
+                m_AffineEpoch = s_Epoch;
+            }
+            return m_Affine;
+        }
+
+        (Vector3 x, Vector3 y, Vector3 z, Vector3 o) ComputeAffine()
+        {
+            Vector3 x = m_LocalRotation * new Vector3(m_LocalScale.x, 0, 0), y = m_LocalRotation * new Vector3(0, m_LocalScale.y, 0),
+                    z = m_LocalRotation * new Vector3(0, 0, m_LocalScale.z), o = m_LocalPosition;
+            if (m_Parent == null) return (x, y, z, o);
+            var p = m_Parent.Affine();
+            Vector3 Map(Vector3 v) => p.x * v.x + p.y * v.y + p.z * v.z;
+            return (Map(x), Map(y), Map(z), p.o + Map(o));
         }
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
