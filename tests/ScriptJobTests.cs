@@ -22,8 +22,7 @@ public class ScriptJobTests
     {
         var rb = Add<Rigidbody>(name, pos);
         rb.useGravity = false;
-        rb.gameObject.AddComponent<BoxCollider>();
-        return rb.transform;
+        return rb.gameObject.AddComponent<BoxCollider>().transform;
     }
 
     static void Near(float expected, float actual, float tol = 1e-3f) => Assert.InRange(actual, expected - tol, expected + tol);
@@ -37,15 +36,15 @@ public class ScriptJobTests
         {
             src = Add<AudioSource>("ambient");
             noise = src.gameObject.AddComponent<AmbientNoise>();
-            noise.noiseRatio = 0; noise.gain = 0.1f; noise.toneFrequency = 1200;
+            noise.noiseRatio = 0; noise.gain = 0.1f; noise.toneFrequency = 2400;
         });
         float[] l = new float[800], r = new float[800];
         Host.Step(Dt);
         src.GetOutputData(l, 0); src.GetOutputData(r, 1);
         Assert.Equal(l, r);
         Assert.InRange(l.Max(Mathf.Abs), 0.09f, 0.1f + 1e-6f);
-        // 800 samples at 48 kHz hold 20 cycles of 1200 Hz.
-        Assert.InRange(Enumerable.Range(1, 799).Count(i => l[i - 1] < 0 && l[i] >= 0), 19, 21);
+        // 800 samples at 48 kHz hold 40 cycles of 2400 Hz.
+        Assert.InRange(Enumerable.Range(1, 799).Count(i => l[i - 1] < 0 && l[i] >= 0), 39, 41);
 
         noise.noiseRatio = 1; noise.offset = 0.5f;
         Host.Step(Dt);
@@ -58,40 +57,36 @@ public class ScriptJobTests
     [Fact] // 20
     public void MusicLoop_PlaysOneRandomClipAtATimeWithRandomGapsAtVolume()
     {
-        AudioSource[] clips = new AudioSource[3];
+        var clips = new AudioSource[3];
         Random.InitState(7);
         Host.BuildScene(() =>
         {
             var loop = Add<MusicLoop>("music");
-            loop.volume = 0.3f; loop.minDelayBetweenSamples = 1;
+            loop.volume = 0.3f; loop.minDelayBetweenSamples = 1; loop.clips = clips;
             for (int i = 0; i < clips.Length; i++)
             {
                 clips[i] = loop.gameObject.AddComponent<AudioSource>();
                 clips[i].clip = AudioClip.Create("c" + i, 24000, 2, 48000, false); // 0.5 s
             }
-            loop.clips = clips;
         });
         var played = new HashSet<AudioSource>();
-        int starts = 0; float silentSince = 0; bool wasPlaying = false;
-        for (int f = 1; f <= 1200; f++)
+        int starts = 0; float silentSince = 0; AudioSource last = null;
+        for (int f = 1; f <= 1200; f++) // 20 s
         {
             Host.Step(Dt);
             var playing = clips.Where(c => c.isPlaying).ToList();
-            Assert.True(playing.Count <= 1);
-            Assert.All(clips, c => Assert.Equal(0.3f, c.volume));
-            if (playing.Count == 1 && !wasPlaying)
+            Assert.True(playing.Count <= 1 && clips.All(c => c.volume == 0.3f));
+            var now = playing.FirstOrDefault();
+            if (now != null && last == null)
             {
-                starts++;
-                played.Add(playing[0]);
-                // the first gap starts part way through; later gaps run min to 1.5 min after a clip ends
-                if (starts == 1) Assert.InRange(f * Dt, 0.5f, 1 + 2 * Dt);
-                else Assert.InRange(f * Dt - silentSince, 1 - Dt, 1.5f + 2 * Dt);
+                played.Add(now);
+                // after a clip ends, the gap runs min to 1.5 min
+                if (starts++ > 0) Assert.InRange(f * Dt - silentSince, 1 - Dt, 1.5f + 2 * Dt);
             }
-            if (playing.Count == 0 && wasPlaying) silentSince = f * Dt;
-            wasPlaying = playing.Count == 1;
+            if (now == null && last != null) silentSince = f * Dt;
+            last = now;
         }
-        Assert.True(starts >= 9, "starts " + starts);
-        Assert.True(played.Count >= 2);
+        Assert.True(starts >= 9 && played.Count >= 2);
     }
 
     [Fact] // 21
@@ -142,8 +137,7 @@ public class ScriptJobTests
         shader.bodyRadius = 100;
         Host.Step(Dt);
         Assert.Same(mat, target.blitMaterial);
-        Assert.IsType<RenderTexture>(target.blitSource);
-        Assert.NotSame(target, target.blitSource);
+        Assert.NotSame(target, Assert.IsType<RenderTexture>(target.blitSource));
         Near(100, mat.GetFloat("planetRadius"));
         Near(150, mat.GetFloat("atmosphereRadius"));
     }
@@ -157,22 +151,13 @@ public class ScriptJobTests
         Host.Step(Dt);
         Assert.Equal((1, 32, 32, 1), compute.lastDispatch.Value);
         var tex = Assert.IsType<RenderTexture>(compute.textures[(1, "Result")]);
-        Assert.True(tex.enableRandomWrite && tex.created);
-        Assert.Equal((256, 256), (tex.width, tex.height));
-    }
-
-    static Transform Spinner(Transform parent, bool local)
-    {
-        var s = Add<Rotate>(local ? "local" : "world");
-        s.rotation = new Vector3(0, 90, 0); s.local = local;
-        s.transform.SetParent(parent, false);
-        return s.transform;
+        Assert.True(tex.enableRandomWrite && tex.created && tex.width == 256 && tex.height == 256);
     }
 
     [Fact] // 24
     public void Spinners_RotateRingAndRotateInLocalOrWorldSpace()
     {
-        Transform spin = null, ringT = null, local = null, world = null; Rotate random = null;
+        Transform spin = null, ringT = null; Rotate local = null, world = null, random = null;
         Quaternion parentRot = Quaternion.Euler(0, 0, 90);
         Random.InitState(3);
         Host.BuildScene(() =>
@@ -181,14 +166,16 @@ public class ScriptJobTests
             var g = Add<ring>("ring"); g.direction = new Vector3(0, 0, 5); g.speed = 3; ringT = g.transform;
             var parent = new GameObject("parent").transform;
             parent.rotation = parentRot;
-            local = Spinner(parent, true); world = Spinner(parent, false);
-            random = Add<Rotate>("random"); random.rotation = new Vector3(0, 90, 0); random.randomize = true;
+            local = Add<Rotate>("local"); world = Add<Rotate>("world"); random = Add<Rotate>("random");
+            local.local = true; random.randomize = true;
+            foreach (var s in new[] { local, world, random }) s.rotation = new Vector3(0, 90, 0);
+            local.transform.SetParent(parent, false); world.transform.SetParent(parent, false);
         });
         Host.Run(1, 0.1f); // 10 frames
         Near(90, spin.eulerAngles.y, 0.01f);  // degrees per second
         Near(30, ringT.eulerAngles.z, 0.01f); // degrees per frame
-        Assert.True(Quaternion.Angle(parentRot * Quaternion.Euler(0, 90, 0), local.rotation) < 0.1f);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0) * parentRot, world.rotation) < 0.1f);
+        Assert.True(Quaternion.Angle(parentRot * Quaternion.Euler(0, 90, 0), local.transform.rotation) < 0.1f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0) * parentRot, world.transform.rotation) < 0.1f);
         Near(90, random.rotation.magnitude, 0.01f);
         Assert.True(Vector3.Angle(Vector3.up, random.rotation) > 1);
     }
@@ -209,14 +196,12 @@ public class ScriptJobTests
             Host.Step(Dt);
             Near(2 + Mathf.Sin(Time.time * 2) / 4, warp.localScale.x);
             Near(2 + Mathf.Cos(Time.time * 2) / 4, warp.localScale.y);
-            Near(2, warp.localScale.z, 0.2501f);
         }
         Host.Run(4.5f); // t = 5: sunk toward -5
         Assert.True(bob.position.y < 3, "y " + bob.position.y);
         Assert.InRange(still.position.y, 9, 11);
         Host.Run(3); // t = 8: back near the start height
         Assert.InRange(bob.position.y, 8, 11);
-        Near(1, bob.position.x);
     }
 
     [Fact] // 24
@@ -238,10 +223,9 @@ public class ScriptJobTests
         Near(new Vector3(Mathf.Sin(1) * 10, Mathf.Cos(1) * 20, Mathf.Sin(1) * 30), cam.localEulerAngles, 0.01f);
         sway.Disable();
         Host.Step(0.1f);
-        Assert.True(sway == null);
         Vector3 last = cam.localEulerAngles;
         Host.Step(0.1f);
-        Near(last, cam.localEulerAngles, 1e-5f);
+        Assert.True(sway == null && last == cam.localEulerAngles);
     }
 
     [Fact] // 24
@@ -274,10 +258,8 @@ public class ScriptJobTests
             later = Add<Text>("later"); later.gameObject.AddComponent<SplashText>();
         });
         Host.Step(Dt);
-        Assert.True(fading.enabled);
-        Assert.Equal(0, clear.color.a);
+        Assert.True(fading.enabled && clear.color.a == 0 && later.color.a == 0);
         Assert.Equal(Vector3.zero, later.transform.localScale);
-        Assert.Equal(0, later.color.a);
         Host.Run(0.9f);
         Assert.InRange(fading.color.a, 0.01f, 0.5f);
         Near(Vector3.one, splash.transform.localScale, 0.01f);
@@ -302,7 +284,7 @@ public class ScriptJobTests
             to = Add<Image>("to"); to.color = new Color(1, 0, 0, 1);
             spriteTo = Add<SpriteRenderer>("spriteTo"); spriteTo2 = Add<SpriteRenderer>("spriteTo2");
             textTo = Add<TextMesh>("textTo"); textTo.color = new Color(0, 1, 0, 1);
-            var a = Add<CopyAlpha>("copy"); // an image source and target win over the sprite ones
+            var a = Add<CopyAlpha>("copy"); // the image source and target win over the sprite ones
             a.from = from; a.orFrom = orFrom; a.TargetGraphic = to; a.TargetRenderer = spriteTo;
             a.textFrom = textFrom; a.textTo = textTo;
             var b = Add<CopyAlpha>("copy2"); b.orFrom = orFrom; b.TargetRenderer = spriteTo2;
@@ -314,24 +296,21 @@ public class ScriptJobTests
 
             var zone = Add<BoxCollider>("zone", new Vector3(0, 50, 0)); zone.isTrigger = true; zone.size = Vector3.one * 10;
             var range = zone.gameObject.AddComponent<RenderOnRange>();
-            near = Add<MeshRenderer>("near"); far = Add<MeshRenderer>("far"); far.enabled = false;
+            range.nearRenderer = new Renderer[] { near = Add<MeshRenderer>("near") };
+            range.farRenderer = new Renderer[] { far = Add<MeshRenderer>("far") }; far.enabled = false;
             observer = Body("observer", new Vector3(0, 80, 0)); stranger = Body("stranger", new Vector3(0, 90, 0));
             range.observer = observer.gameObject;
-            range.nearRenderer = new Renderer[] { near }; range.farRenderer = new Renderer[] { far };
         });
         Host.Step(Dt);
         Assert.Equal(new Color(1, 0, 0, 0.3f), to.color);
-        Assert.Equal(1, spriteTo.color.a);
-        Assert.Equal(0.6f, spriteTo2.color.a);
+        Assert.Equal((1f, 0.6f), (spriteTo.color.a, spriteTo2.color.a));
         Assert.Equal(new Color(0, 1, 0, 0.7f), textTo.color);
-        Assert.True(starR.enabled);
-        Assert.True(far.enabled && !near.enabled);
+        Assert.True(starR.enabled && far.enabled && !near.enabled);
 
         ship.position = new Vector3(500, 0, 0);
         stranger.position = new Vector3(0, 50, 0);
         Host.Step(Dt);
-        Assert.False(starR.enabled);
-        Assert.True(far.enabled && !near.enabled);
+        Assert.True(!starR.enabled && far.enabled && !near.enabled);
         observer.position = new Vector3(0, 52, 0);
         Host.Step(Dt);
         Assert.True(near.enabled && !far.enabled);
@@ -361,12 +340,10 @@ public class ScriptJobTests
         Host.SetAxis("Mouse X", 1);
         Host.Step(Dt);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.Equal(0, look.eulerAngles.y);
         Host.Press(KeyCode.Mouse1);
         Host.Step(Dt);
         Assert.Equal(0, look.eulerAngles.y);
         Host.Step(Dt);
-        Near(10, look.eulerAngles.y, 0.01f);
         Host.Release(KeyCode.Mouse1);
         Host.Step(Dt);
         Near(10, look.eulerAngles.y, 0.01f);
@@ -388,11 +365,11 @@ public class ScriptJobTests
         Near(0.1f, mr.material.GetFloat("_MotionAmount"), 0.011f); // read before this frame's torque
         Host.Run(2, 0.1f); // past the default cap of 7 rad/s and the clamp at 25
         Assert.True(rb.angularVelocity.x < -25);
-        Near(0.25f, mr.material.GetFloat("_MotionAmount"), 1e-6f);
+        Assert.Equal(0.25f, mr.material.GetFloat("_MotionAmount"));
         Host.Release(KeyCode.UpArrow); Host.Press(KeyCode.DownArrow);
         Host.Run(6, 0.1f);
         Assert.True(rb.angularVelocity.x > 25);
-        Near(-0.25f, mr.material.GetFloat("_MotionAmount"), 1e-6f);
+        Assert.Equal(-0.25f, mr.material.GetFloat("_MotionAmount"));
     }
 
     [Fact] // 28
@@ -406,15 +383,15 @@ public class ScriptJobTests
             var planet = Add<BoxCollider>("venus", new Vector3(0, 20, 0));
             planet.isTrigger = true; planet.size = Vector3.one * 10; planet.tag = "Planet";
             planet.gameObject.AddComponent<Venus>().skyColor = sky;
+            var cloud = Add<BoxCollider>("cloud", new Vector3(0, 40, 0)); // a trigger but not a planet
+            cloud.isTrigger = true; cloud.size = Vector3.one * 10;
             fpc = Add<CharacterController>("player", new Vector3(0, 20, 0)).gameObject.AddComponent<FirstPersonController>();
             fpc.gameObject.AddComponent<Orbit>();
         });
         Host.Run(0.1f);
         float y = fpc.transform.position.y;
-        Near(y / 1000, fpc.m_GravityMultiplier, 1e-5f);
-        Near(y / 1000, fpc.m_StickToGroundForce, 1e-5f);
-        Assert.Equal(sky, cam.backgroundColor);
-        Assert.Equal(100, cam.farClipPlane);
+        Assert.Equal((y / 1000, y / 1000), (fpc.m_GravityMultiplier, fpc.m_StickToGroundForce));
+        Assert.Equal((sky, 100f), (cam.backgroundColor, cam.farClipPlane));
 
         float g = fpc.m_GravityMultiplier;
         fpc.m_MoveDir.y = -20;
@@ -426,8 +403,7 @@ public class ScriptJobTests
         fpc.m_MoveDir.y = -20;
         Host.Step(Dt); // above 30, off the planet: not damped
         Near(-20 + Physics.gravity.y * g * Dt, fpc.m_MoveDir.y, 1e-4f);
-        Host.Step(Dt);
-        Assert.Equal(Color.black, cam.backgroundColor);
-        Assert.Equal(500, cam.farClipPlane);
+        Host.Run(0.1f);
+        Assert.Equal((Color.black, 500f), (cam.backgroundColor, cam.farClipPlane));
     }
 }

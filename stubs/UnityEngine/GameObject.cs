@@ -44,7 +44,12 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component AddComponent(Type type) => AddComponentInstance((Component)Activator.CreateInstance(type, true));
+        public Component AddComponent(Type type)
+        {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+            return AddComponentInstance((Component)Activator.CreateInstance(type, true));
+        }
 
         internal Component AddComponentInstance(Component c)
         {

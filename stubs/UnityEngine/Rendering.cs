@@ -116,6 +116,7 @@ namespace UnityEngine
 
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
+            mat?.SetTexture("_MainTex", source);
             if (dest == null) return;
             dest.blitSource = source;
             dest.blitMaterial = mat;
