@@ -239,7 +239,7 @@ public class fpsplayer : MonoBehaviour
 		}
 		// Picking the weapon already held does nothing, so the equip sound and subtitle don't
 		// replay.
-		if (weaponIndex == to) {
+		if (weaponIndex == to && currentWeapon != null) {
 			return;
 		}
 		weaponIndex = to;
@@ -253,9 +253,9 @@ public class fpsplayer : MonoBehaviour
 		}
 		for(int i = 0; i<weapons.Count; i++)
 		{
-			// A value of 0 hides every weapon and leaves the player unarmed. A locked weapon at
+			// Key 0 hides every weapon and leaves the player unarmed. A locked weapon at
 			// the chosen index is also hidden, but weaponIndex still moves to it.
-			if (i == weaponIndex && value > 0 && weaponUnlocked[weapons[i].name])
+			if (i == weaponIndex && (value > 0 || !subtract) && weaponUnlocked[weapons[i].name])
 			{
 				if (currentWeapon != null) {
 					currentWeapon.DontFire();
@@ -278,7 +278,7 @@ public class fpsplayer : MonoBehaviour
 				weapons[i].gameObject.SetActive(false);
 			}
 		}
-		if (value == 0) {
+		if (value == 0 && subtract) {
 			currentWeapon = null;
 		}
 		// The first equipped weapon that has a planetscanner is kept, so scanning follows aiming

@@ -248,12 +248,20 @@ public class GameJobTests1
         Host.Scroll(1); Host.Step(Dt);
         Assert.Equal("Scanner", Shown());
         Assert.Equal(fps.weapons[1].gunDesc, fps.subtitle.text);
+        Host.Scroll(-1); Host.Step(Dt);
+        Assert.Equal("Blaster", Shown());
+        Host.Scroll(1); Host.Step(Dt);
         Tap(KeyCode.Alpha3); // Rifle is locked
         Assert.Null(Shown());
         Tap(KeyCode.Alpha2);
         Assert.Equal("Scanner", Shown());
         Tap(KeyCode.Alpha0);
         Assert.Null(Shown());
+        fps.EquipWeapon(fps.weapons[2]); // as the vendor does, until all four are unlocked
+        fps.EquipWeapon(fps.weapons[3]);
+        Tap(KeyCode.Alpha0);
+        Tap(KeyCode.Alpha4); // the last weapon, from unarmed
+        Assert.Equal("Charger", Shown());
     }
 
     [Fact] // 8
