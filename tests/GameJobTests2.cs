@@ -14,6 +14,9 @@ public class GameJobTests2
     {
         Random.InitState(7);
         var s = MainScene.Build();
+        // the carve's own System.Random, seeded too: the same maze every run
+        typeof(mapgeneration).GetField("rnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(s.mapGen, new System.Random(7));
         if (!blackHole) s.blackHole.SetActive(false);
         Host.Step(Dt);
         if (centred) s.player.transform.localPosition = Vector3.zero;

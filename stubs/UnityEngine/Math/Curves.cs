@@ -1,6 +1,5 @@
 // Stand-in for Unity's Gradient and AnimationCurve (UnityEngine): keyed colour blending and cubic Hermite float curves.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,9 +25,8 @@ namespace UnityEngine
         [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys
+        GradientColorKey[] colorKeys
         {
-            get => (GradientColorKey[])m_ColorKeys.Clone();
             set
             {
                 var k = value == null ? new GradientColorKey[0] : (GradientColorKey[])value.Clone();
@@ -37,9 +35,8 @@ namespace UnityEngine
             }
         }
 
-        public GradientAlphaKey[] alphaKeys
+        GradientAlphaKey[] alphaKeys
         {
-            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
             set
             {
                 var k = value == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])value.Clone();
@@ -112,45 +109,14 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public AnimationCurve() { m_Keys = new Keyframe[0]; }
 
-        public Keyframe[] keys
+        Keyframe[] keys
         {
-            get => (Keyframe[])m_Keys.Clone();
             set
             {
                 var k = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
                 Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
                 m_Keys = k;
             }
-        }
-
-        public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        // Returns the new key's index, or -1 when a key already exists at that time (as Unity does).
-        public int AddKey(Keyframe key)
-        {
-            foreach (var k in m_Keys) if (k.time == key.time) return -1;
-            var list = new List<Keyframe>(m_Keys) { key };
-            list.Sort((p, q) => p.time.CompareTo(q.time));
-            m_Keys = list.ToArray();
-            for (int i = 0; i < m_Keys.Length; i++) if (m_Keys[i].time == key.time) return i;
-            return -1;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            var list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
         }
 
         public float Evaluate(float time)
@@ -177,14 +143,5 @@ namespace UnityEngine
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, tangent, tangent), new Keyframe(timeEnd, valueEnd, tangent, tangent));
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
     }
 }

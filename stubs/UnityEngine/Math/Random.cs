@@ -1,4 +1,4 @@
-// Stand-in for Unity's static Random (UnityEngine): one seedable System.Random behind Unity's Range/value/rotation/unit-shape helpers.
+// Stand-in for Unity's static Random (UnityEngine): one seedable System.Random behind Unity's Range and rotation.
 using System;
 
 namespace UnityEngine
@@ -10,7 +10,7 @@ namespace UnityEngine
         public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
         // 0..1 inclusive of both ends.
-        public static float value => s_Rng.Next(0, 16777217) / 16777216f;
+        static float value => s_Rng.Next(0, 16777217) / 16777216f;
 
         public static float Range(float minInclusive, float maxInclusive)
         {
@@ -28,43 +28,6 @@ namespace UnityEngine
             return (int)(minInclusive - s_Rng.NextInt64((long)minInclusive - maxExclusive));
         }
 
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    float sq = v.sqrMagnitude;
-                    if (sq <= 1f && sq > 1e-6f) return v / (float)Math.Sqrt(sq);
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
         // Uniformly distributed over all rotations (random unit quaternion from three uniform numbers).
         public static Quaternion rotation
         {
@@ -75,7 +38,5 @@ namespace UnityEngine
                 return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
             }
         }
-
-        public static Quaternion rotationUniform => rotation;
     }
 }
