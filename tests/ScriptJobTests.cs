@@ -355,7 +355,7 @@ public class ScriptJobTests
         Rigidbody rb = null; MeshRenderer mr = null;
         Host.BuildScene(() =>
         {
-            rb = Add<Rigidbody>("wheel"); rb.useGravity = false; rb.angularDrag = 0;
+            rb = Add<Rigidbody>("wheel"); rb.useGravity = false;
             mr = rb.gameObject.AddComponent<MeshRenderer>();
             var w = rb.gameObject.AddComponent<ExampleWheelController>(); w.acceleration = 10; w.motionVectorRenderer = mr;
         });

@@ -7,13 +7,10 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency == 0 ? 0 : (float)samples / frequency;
+        internal float length;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, length = frequency == 0 ? 0 : (float)lengthSamples / frequency };
     }
 
     public static class AudioSettings
@@ -34,7 +31,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
-        public bool loop;
         float m_Played;
         float[] m_Output = new float[0];
 
@@ -65,7 +61,7 @@ namespace UnityEngine
             foreach (var s in Host.SceneComponents().OfType<AudioSource>().Where(s => s.isPlaying && s.isActiveAndEnabled))
             {
                 s.m_Played += dt * Mathf.Abs(s.pitch);
-                if (s.m_Played >= s.clip.length && !s.loop) s.isPlaying = false;
+                if (s.m_Played >= s.clip.length) s.isPlaying = false;
             }
             var objects = Host.SceneComponents().Where(c => (c is AudioSource || c is AudioListener) && ((Behaviour)c).isActiveAndEnabled)
                 .Select(c => c.gameObject).Distinct().ToList();

@@ -40,8 +40,6 @@ namespace UnityEngine
             if (activeInHierarchy != before) Host.ActivationChanged(this, !before);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -63,7 +61,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => Live.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => Live.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => Live.OfType<T>().ToArray();
+        internal T[] GetComponents<T>() => Live.OfType<T>().ToArray();
 
         internal IEnumerable<GameObject> Hierarchy(bool includeInactive)
         {
@@ -78,7 +76,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        public T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.m_Parent)
             {
@@ -90,9 +88,7 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> Active => Host.SceneObjects().Where(g => g.activeInHierarchy);
 
-        public static GameObject Find(string name) => Active.FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Active.FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Active.Where(g => g.tag == tag).ToArray();
     }
 
@@ -105,14 +101,9 @@ namespace UnityEngine
         public Transform transform => m_GameObject.transform;
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string t) => m_GameObject.tag == t;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -131,7 +122,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && !m_Destroyed && gameObject.activeInHierarchy;
+        internal bool isActiveAndEnabled => m_Enabled && !m_Destroyed && gameObject.activeInHierarchy;
     }
 
     public class YieldInstruction { }
@@ -183,22 +174,13 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var co in Host.s_Coroutines.Where(c => c.m_Owner == (object)this)) co.m_Done = true;
-        }
-
         public void Invoke(string methodName, float time)
             => Host.s_Invokes.Add(new Host.InvokeEntry { owner = this, method = methodName, next = Time.time + time, rate = -1 });
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
             => Host.s_Invokes.Add(new Host.InvokeEntry { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
 
-        public void CancelInvoke() => Host.s_Invokes.RemoveAll(e => e.owner == (object)this);
-
         public void CancelInvoke(string methodName)
             => Host.s_Invokes.RemoveAll(e => e.owner == (object)this && e.method == methodName);
-
-        public bool IsInvoking(string methodName) => Host.s_Invokes.Any(e => e.owner == (object)this && e.method == methodName);
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Component> s_Components = new List<Component>();
         static readonly Stack<Context> s_Contexts = new Stack<Context>();
-        static readonly List<(Object obj, float time)> s_DestroyQueue = new List<(Object, float)>();
+        static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly Dictionary<int, Action> s_Builders = new Dictionary<int, Action>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
@@ -39,7 +39,6 @@ namespace UnityEngine
             ClearScene();
             Time.time = 0;
             Time.deltaTime = 0;
-            Time.frameCount = 0;
             Input.Reset();
             QuitRequested = false;
             Build(build);
@@ -145,7 +144,7 @@ namespace UnityEngine
 
         // ---- destroying ----
 
-        internal static void QueueDestroy(Object obj, float time) => s_DestroyQueue.Add((obj, time));
+        internal static void QueueDestroy(Object obj) => s_DestroyQueue.Add(obj);
 
         internal static void DestroyGameObject(GameObject go)
         {
@@ -208,7 +207,6 @@ namespace UnityEngine
         {
             Time.deltaTime = dt;
             Time.time += dt;
-            Time.frameCount++;
 
             foreach (var b in Behaviours())
                 if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Send(b, "Start"); }
@@ -226,11 +224,8 @@ namespace UnityEngine
                 if (cam.isActiveAndEnabled) cam.Render();
             AudioSource.Mix(dt);
 
-            foreach (var entry in s_DestroyQueue.Where(e => e.time <= Time.time).ToList())
-            {
-                s_DestroyQueue.Remove(entry);
-                Object.DestroyImmediate(entry.obj);
-            }
+            foreach (var obj in s_DestroyQueue.ToList()) Object.DestroyImmediate(obj);
+            s_DestroyQueue.Clear();
             if (s_PendingLoad is int load)
             {
                 ClearScene();

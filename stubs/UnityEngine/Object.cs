@@ -28,33 +28,25 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => GetHashCode();
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
+        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => Cloner.Clone(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, null, null, parent);
+            => Cloner.Clone(original, position, rotation);
 
-        public static void Destroy(Object obj, float t = 0)
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            if (obj is GameObject || obj is Component) Host.QueueDestroy(obj, Time.time + t);
-            else obj.m_Destroyed = true;
+            if (!IsNull(obj)) Host.QueueDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
             if (obj is GameObject go) Host.DestroyGameObject(go);
-            else if (obj is Component c) Host.DestroyComponent(c);
-            else obj.m_Destroyed = true;
+            else Host.DestroyComponent((Component)obj);
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
             => Host.SceneComponents().Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToArray();
-
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
     }
 
     public class ScriptableObject : Object
@@ -66,18 +58,9 @@ namespace UnityEngine
     // [Serializable] values copied, references inside the copied tree pointed at their copies.
     static class Cloner
     {
-        public static T Clone<T>(T original, Vector3? position, Quaternion? rotation, Transform parent) where T : Object
+        public static T Clone<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
         {
-            if (original is Material m) return (T)(Object)new Material(m);
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, so.GetType(), typeof(ScriptableObject), new Dictionary<Object, Object>());
-                copy.name = so.name + "(Clone)";
-                return (T)(Object)copy;
-            }
-            GameObject root = original is Component oc ? oc.gameObject : original as GameObject;
-            if (root == null) throw new ArgumentException("Cannot instantiate " + original.GetType().Name);
+            if (!(original is GameObject root)) throw new ArgumentException("Cannot instantiate " + original.GetType().Name);
 
             var map = new Dictionary<Object, Object>();
             var ctx = Host.PushContext(Host.BuildingPrefab);
@@ -89,13 +72,11 @@ namespace UnityEngine
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component src && !(src is Transform))
                         CopyFields(src, pair.Value, src.GetType(), typeof(Component), map);
-                Transform t = clone.transform;
-                if (parent != null) t.AttachTo(parent);
-                if (parent == null || position.HasValue) t.position = position ?? root.transform.position;
-                if (parent == null || rotation.HasValue) t.rotation = rotation ?? root.transform.rotation;
+                clone.transform.position = position ?? root.transform.position;
+                clone.transform.rotation = rotation ?? root.transform.rotation;
             }
             finally { Host.PopContext(ctx); }
-            return original is Component ? (T)map[original] : (T)(Object)clone;
+            return (T)(Object)clone;
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)

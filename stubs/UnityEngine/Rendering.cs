@@ -12,14 +12,13 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
         public Color backgroundColor = Color.black;
         public DepthTextureMode depthTextureMode;
         public RenderTexture targetTexture;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
-        public static Camera main => Host.SceneComponents().OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+        public static Camera main => Host.SceneComponents().OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera");
 
         // Renders a frame: the image goes through each enabled component's OnRenderImage in order.
         internal void Render()
@@ -75,7 +74,6 @@ namespace UnityEngine
         }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public bool HasProperty(string name) => m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Textures.ContainsKey(name);
         public void SetColor(string name, Color value) => m_Colors[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out var c) ? c : default;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
@@ -83,7 +81,6 @@ namespace UnityEngine
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out var f) ? f : 0;
         public float GetFloat(int nameID) => GetFloat(Shader.NameOf(nameID));
         public void SetTexture(string name, Texture value) => m_Textures[name] = value;
-        public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out var t) ? t : null;
     }
 
     public class Texture : Object
@@ -98,16 +95,14 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
         public bool enableRandomWrite;
         /// <summary>Stand-in record: whether Create was called, and what the last Blit into this texture was given.</summary>
         public bool created;
         public Texture blitSource;
         public Material blitMaterial;
 
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public bool Create() => created = true;
-        public void Release() => created = false;
     }
 
     public static class Graphics
@@ -191,15 +186,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1;
         public float range = 10;
-        public Color color = Color.white;
     }
 
     public class TextMesh : Component
