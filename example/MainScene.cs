@@ -491,7 +491,7 @@ public class MainScene
         var weapon = fps.weapons.FirstOrDefault(w => w != null && w.gameObject.activeSelf);
         var nearest = planets.Where(p => p).OrderBy(p => Vector3.Distance(p.transform.position, ship.transform.position)).FirstOrDefault();
         string planetText = nearest == null ? "none" : $"{nearest.name} {Vector3.Distance(nearest.transform.position, ship.transform.position):0}";
-        return $"t={Time.time,5:0.0}s player {Vec(player.transform.position)} {(player.GetComponent<CharacterController>().isGrounded ? "grounded" : "airborne")}"
+        return $"t={Time.time,5:0.0}s maze {Object.FindObjectsOfType<hallway>().Length} pieces | player {Vec(player.transform.position)} {(player.GetComponent<CharacterController>().isGrounded ? "grounded" : "airborne")}"
              + $" weapon {(weapon == null ? "none" : weapon.name)} | intro {(spaceship.introDone ? "done" : "playing")}"
              + $" | lights {(spaceship.lightsOn ? "on" : "off")} | map {Vec(map.transform.position)} | nearest {planetText}"
              + $" | NPCs {GameObject.FindGameObjectsWithTag("NPC").Length}";
