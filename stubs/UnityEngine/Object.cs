@@ -100,7 +100,7 @@ namespace UnityEngine
         }
 
         internal static bool Serialized(FieldInfo f)
-            => !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+            => !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute))
                && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         static void CopyFields(object src, object dst, Type type, Type stop, Dictionary<Object, Object> map)
