@@ -182,6 +182,15 @@ public class MainScene
         return root;
     });
 
+    // The zone the player steps into to use a terminal or a vendor.
+    static void Trigger(GameObject root)
+    {
+        var trigger = root.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.center = new Vector3(0, 1.5f, 0);
+        trigger.size = new Vector3(4, 3, 4);
+    }
+
     static GameObject Terminal()
     {
         var root = new GameObject("Terminal") { layer = IgnoreRaycast };
@@ -194,10 +203,7 @@ public class MainScene
         pc.interactText = text;
         pc.interactSound = Sound(root);
         pc.lookSound = Sound(root);
-        var trigger = root.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.center = new Vector3(0, 1.5f, 0);
-        trigger.size = new Vector3(4, 3, 4);
+        Trigger(root);
         return root;
     }
 
@@ -224,10 +230,7 @@ public class MainScene
         v.srcClick = Sound(root);
         v.srcChurn = Sound(root, 10);
         v.srcSteam = Sound(root);
-        var trigger = root.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.center = new Vector3(0, 1.5f, 0);
-        trigger.size = new Vector3(4, 3, 4);
+        Trigger(root);
         return root;
     }
 

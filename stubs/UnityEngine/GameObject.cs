@@ -138,7 +138,6 @@ namespace UnityEngine
         internal readonly MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal float m_WaitUntil;
-        internal bool m_Done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -160,7 +159,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-            m_Done = true;
             return false;
         }
     }

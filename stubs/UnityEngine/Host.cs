@@ -185,13 +185,13 @@ namespace UnityEngine
         internal static bool Has(Component c, string name) => c is MonoBehaviour && Method(c.GetType(), name) != null;
 
         /// <summary>Calls the message on the component when its script has it; exceptions are not swallowed.</summary>
-        internal static object Send(Component c, string name, params object[] args)
+        internal static void Send(Component c, string name, params object[] args)
         {
-            if (!(c is MonoBehaviour)) return null;
+            if (!(c is MonoBehaviour)) return;
             MethodInfo m = Method(c.GetType(), name);
-            if (m == null) return null;
+            if (m == null) return;
             object[] callArgs = m.GetParameters().Length == 0 ? null : args;
-            return m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, callArgs, null);
+            m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, callArgs, null);
         }
 
         internal static void SendToObject(GameObject go, string name, params object[] args)
@@ -246,7 +246,7 @@ namespace UnityEngine
         {
             foreach (var co in s_Coroutines.ToList())
             {
-                if (co.m_Done || co.m_Owner.m_Destroyed || !co.m_Owner.gameObject.activeInHierarchy) { s_Coroutines.Remove(co); continue; }
+                if (co.m_Owner.m_Destroyed || !co.m_Owner.gameObject.activeInHierarchy) { s_Coroutines.Remove(co); continue; }
                 if (Time.time >= co.m_WaitUntil && !co.Advance()) s_Coroutines.Remove(co);
             }
         }

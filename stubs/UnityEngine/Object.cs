@@ -99,7 +99,7 @@ namespace UnityEngine
             return go;
         }
 
-        internal static bool Serialized(FieldInfo f)
+        static bool Serialized(FieldInfo f)
             => !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute))
                && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
@@ -107,11 +107,11 @@ namespace UnityEngine
         {
             for (; type != null && type != stop && type != typeof(object); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f) && TryCopy(f.GetValue(src), f.FieldType, map, out object v))
+                    if (Serialized(f) && TryCopy(f.GetValue(src), map, out object v))
                         f.SetValue(dst, v);
         }
 
-        static bool TryCopy(object value, Type type, Dictionary<Object, Object> map, out object result)
+        static bool TryCopy(object value, Dictionary<Object, Object> map, out object result)
         {
             result = value;
             switch (value)
@@ -124,7 +124,7 @@ namespace UnityEngine
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++)
-                        if (TryCopy(a.GetValue(i), arr.GetType().GetElementType(), map, out object e)) arr.SetValue(e, i);
+                        if (TryCopy(a.GetValue(i), map, out object e)) arr.SetValue(e, i);
                     result = arr;
                     return true;
                 case Events.UnityEvent ev:
@@ -137,7 +137,7 @@ namespace UnityEngine
             {
                 var list = (IList)Activator.CreateInstance(vt);
                 foreach (var item in (IList)value)
-                    if (TryCopy(item, vt.GetGenericArguments()[0], map, out object e)) list.Add(e);
+                    if (TryCopy(item, map, out object e)) list.Add(e);
                 result = list;
                 return true;
             }

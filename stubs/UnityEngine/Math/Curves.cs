@@ -57,32 +57,28 @@ namespace UnityEngine
             var ck = m_ColorKeys;
             if (ck.Length > 0)
             {
-                if (time <= ck[0].time) c = ck[0].color;
-                else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
-                else
-                {
-                    int i = 0;
-                    while (time > ck[i + 1].time) i++;
-                    float span = ck[i + 1].time - ck[i].time;
-                    c = Color.LerpUnclamped(ck[i].color, ck[i + 1].color, span > 0f ? (time - ck[i].time) / span : 1f);
-                }
+                var (i, t) = Segment(time, ck.Length, k => ck[k].time);
+                c = Color.LerpUnclamped(ck[i].color, ck[Math.Min(i + 1, ck.Length - 1)].color, t);
             }
-            float alpha = 1f;
             var ak = m_AlphaKeys;
             if (ak.Length > 0)
             {
-                if (time <= ak[0].time) alpha = ak[0].alpha;
-                else if (time >= ak[ak.Length - 1].time) alpha = ak[ak.Length - 1].alpha;
-                else
-                {
-                    int i = 0;
-                    while (time > ak[i + 1].time) i++;
-                    float span = ak[i + 1].time - ak[i].time;
-                    alpha = Mathf.LerpUnclamped(ak[i].alpha, ak[i + 1].alpha, span > 0f ? (time - ak[i].time) / span : 1f);
-                }
+                var (i, t) = Segment(time, ak.Length, k => ak[k].time);
+                c.a = Mathf.LerpUnclamped(ak[i].alpha, ak[Math.Min(i + 1, ak.Length - 1)].alpha, t);
             }
-            c.a = alpha;
+            else c.a = 1f;
             return c;
+        }
+
+        // The key a time falls after and how far it is towards the next one; outside the keys, the end key itself.
+        static (int index, float t) Segment(float time, int count, Func<int, float> timeOf)
+        {
+            if (time <= timeOf(0)) return (0, 0f);
+            if (time >= timeOf(count - 1)) return (count - 1, 0f);
+            int i = 0;
+            while (time > timeOf(i + 1)) i++;
+            float span = timeOf(i + 1) - timeOf(i);
+            return (i, span > 0f ? (time - timeOf(i)) / span : 1f);
         }
     }
 
