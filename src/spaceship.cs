@@ -147,8 +147,7 @@ public class spaceship : MonoBehaviour
     {
         get
         {
-            // distanceFromShip can be -1000000 for a non-gravity planet, and Abs turns that into
-            // far away, so it never counts as near.
+            // distanceFromShip is 1000000 for a non-gravity planet, so it never counts as near.
             return secondaryAttractor != null && lightsOn && Mathf.Abs(secondaryAttractor.distanceFromShip) <= 5000;
         }
     }
@@ -402,7 +401,7 @@ public class spaceship : MonoBehaviour
             planetsActive[i].distanceFromShip = PlanetDist(planetsActive[i]);
         }
         // Sorting by distance picks the nearest planet as master and the next as secondary;
-        // skipped planets report -1000000 and would sort first.
+        // planets without gravity report 1000000 and sort after every planet with gravity.
         planetsActive = planetsActive.OrderBy(x => x.distanceFromShip).ToList();
         if (planetsActive.Count >= 1)
         {
@@ -467,7 +466,7 @@ public class spaceship : MonoBehaviour
     {
         if (planet==null || !planet.affectGravity)
         {
-            return -1000000;
+            return 1000000;
         }
         return Vector3.Distance(planet.transform.position, transform.position);
     }

@@ -8,16 +8,14 @@ public class GameJobTests2
 {
     const float Dt = 0.05f;
 
-    // The main scene after its first frame (the maze generated); optionally without the black hole (a
-    // non-gravity planet, it would lead the ship's planet list) and with the player at the ship's centre.
-    static MainScene Scene(bool blackHole = true, bool centred = false)
+    // The main scene after its first frame (the maze generated); optionally with the player at the ship's centre.
+    static MainScene Scene(bool centred = false)
     {
         Random.InitState(7);
         var s = MainScene.Build();
         // the carve's own System.Random, seeded too: the same maze every run
         typeof(mapgeneration).GetField("rnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(s.mapGen, new System.Random(7));
-        if (!blackHole) s.blackHole.SetActive(false);
         Host.Step(Dt);
         if (centred) s.player.transform.localPosition = Vector3.zero;
         return s;
@@ -33,7 +31,7 @@ public class GameJobTests2
         return s;
     }
 
-    static MainScene Powered(bool blackHole = true, bool centred = false) => PowerOn(Scene(blackHole, centred));
+    static MainScene Powered(bool centred = false) => PowerOn(Scene(centred));
 
     // Moves the map so that the planet lies d from the ship, along its present bearing.
     static void PlaceAt(MainScene s, planet p, float d)
@@ -108,7 +106,7 @@ public class GameJobTests2
     [Fact] // 11
     public void ShipGravity_PlanetsPullTheMapAndDriveTheHud()
     {
-        var s = Powered(blackHole: false, centred: true);
+        var s = Powered(centred: true);
         spaceship sp = s.spaceship;
         planet venus = s.planets[0], moon = s.planets[1];
         Vector3 map0 = s.map.transform.position;
@@ -119,6 +117,7 @@ public class GameJobTests2
         Assert.Equal(Vector3.zero, s.ship.transform.position);
         Assert.True(Vector3.Dot(s.map.transform.position - map0, toVenus) < -0.3f && warned); // the planet nears
         Assert.StartsWith("APPROACHING PLANET", sp.planetIndicator.text);
+        Assert.True(s.mapGen.spawnNPC); // boarding starts
         Assert.True(sp.planetCompass.activeSelf && sp.planetCompass2.activeSelf);
         Assert.True(sp.planetIcon.sprite == venus.planetIcon && sp.planetIcon2.sprite == moon.planetIcon);
         float bearing = 180 + Mathf.Atan2(toVenus.z, toVenus.x) * Mathf.Rad2Deg + s.player.transform.eulerAngles.y + 90;
@@ -141,7 +140,7 @@ public class GameJobTests2
     [Fact] // 11: critically near, inside 220, near icons, past 7200
     public void ShipGravity_DistanceThresholds()
     {
-        var s = Powered(blackHole: false, centred: true);
+        var s = Powered(centred: true);
         spaceship sp = s.spaceship;
         planet venus = s.planets[0];
         weapon blaster = s.fps.weapons[0];
@@ -169,7 +168,7 @@ public class GameJobTests2
     [Fact] // 12
     public void PlanetEffects_ByDistance()
     {
-        var s = Powered(blackHole: false, centred: true);
+        var s = Powered(centred: true);
         planet venus = s.planets[0];
         var fx = s.player.GetComponent<shadereffector>();
         var frame = s.playerCam.targetTexture = new RenderTexture(256, 256, 24);
