@@ -124,12 +124,10 @@ public class fpsplayer : MonoBehaviour
 		{
 			if (weapon.name == weapons[j].name && weaponUnlocked[weapons[j].name])
 			{
+				WeaponChange(j, false);
 				break;
 			}
 		}
-		// WeaponChange subtracts one, so passing weaponCount selects the most recently unlocked
-		// weapon.
-		WeaponChange(weaponCount, true);
 	}
 	public void HandleStaticNoise(float intensity) {
 		// Higher intensity means less noise. With intensity 400, intDamp is 0.5 and gainDamp is
@@ -254,7 +252,8 @@ public class fpsplayer : MonoBehaviour
 		for(int i = 0; i<weapons.Count; i++)
 		{
 			// Key 0 hides every weapon and leaves the player unarmed. A locked weapon at
-			// the chosen index is also hidden, but weaponIndex still moves to it.
+			// the chosen index is also hidden and leaves the player unarmed, but weaponIndex
+			// still moves to it.
 			if (i == weaponIndex && (value > 0 || !subtract) && weaponUnlocked[weapons[i].name])
 			{
 				if (currentWeapon != null) {
@@ -278,7 +277,7 @@ public class fpsplayer : MonoBehaviour
 				weapons[i].gameObject.SetActive(false);
 			}
 		}
-		if (value == 0 && subtract) {
+		if ((value == 0 && subtract) || !weaponUnlocked[weapons[weaponIndex].name]) {
 			currentWeapon = null;
 		}
 		// The first equipped weapon that has a planetscanner is kept, so scanning follows aiming

@@ -231,10 +231,11 @@ public class weapon : MonoBehaviour {
             pos = bulletAimFirePos;
         }
         
-        // A charged single shot only arms the timer and spawns the charge effect here. Update
-        // fires it through ManualShoot once fireTick runs out.
+        // A charged single shot only arms the timer and spawns the charge effect here, once a
+        // pull. Update fires it through ManualShoot once fireTick runs out.
         if(fireDelay>0 && shotType == ShotType.SINGLESHOT){
             shootAfterDelay=true;
+            canShoot = false;
             fireTick = fireDelay;
             GameObject tr = GameObject.Instantiate(chargeParticle);
     		tr.transform.SetParent(bulletFirePos,false);

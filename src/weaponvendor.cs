@@ -92,7 +92,7 @@ public class weaponvendor : MonoBehaviour
                     gunSpawned = true;
                     gunPickedUp = false;
                 }
-                srcChurn.pitch = Util.Map(srcChurn.pitch, 2f, 5.5f, 0.2f, 1);
+                srcChurn.pitch = Util.Map(wall.transform.localPosition.y, 2f, 5.5f, 0.2f, 1);
                 wall.transform.localPosition = new Vector3(wall.transform.localPosition.x, Mathf.Lerp(wall.transform.localPosition.y, 5.5f, Time.deltaTime * .4f), wall.transform.localPosition.z);
                 // Wall lerps toward 5.5, so the 5 threshold is reached within a finite time.
                 if (wall.transform.localPosition.y > 5f)

@@ -152,15 +152,13 @@ public class GameJobTests1
         foreach (float hold in new[] { 0.3f, 0.1f }) { Host.SetAxis("Fire1", 1); Host.Run(hold); Host.SetAxis("Fire1", 0); Host.Step(Dt); }
         Assert.Equal(shots + 2, Count(pl, "Muzzle(Clone)"));
 
-        Tap(KeyCode.Alpha4); // Charger: a charged single shot
+        Tap(KeyCode.Alpha4); // Charger: held, one charged shot fireDelay after the pull, then nothing until release
         Transform firePos = fps.weapons.Single(w => w.name == "Charger").bulletFirePos;
-        Host.SetAxis("Fire1", 1); Host.Run(2 * Dt);
-        Host.SetAxis("Fire1", 0); Host.Step(Dt);
-        Assert.Equal(1, Count(firePos, "Charge(Clone)"));
-        Host.Run(0.4f);
-        Assert.Equal(0, Count(firePos, "Muzzle(Clone)"));
-        Host.Run(0.2f);
-        Assert.Equal(1, Count(firePos, "Muzzle(Clone)"));
+        (int, int) Charged() => (Count(firePos, "Charge(Clone)"), Count(firePos, "Muzzle(Clone)"));
+        Host.SetAxis("Fire1", 1); Host.Run(0.45f);
+        Assert.Equal((1, 0), Charged());
+        Host.Run(0.6f);
+        Assert.Equal((1, 1), Charged());
     }
 
     [Fact] // 5
@@ -250,15 +248,17 @@ public class GameJobTests1
         Assert.Equal(fps.weapons[1].gunDesc, fps.subtitle.text);
         Host.Scroll(-1); Host.Step(Dt);
         Assert.Equal("Blaster", Shown());
-        Host.Scroll(1); Host.Step(Dt);
-        Tap(KeyCode.Alpha3); // Rifle is locked
-        Assert.Null(Shown());
+        Tap(KeyCode.Alpha3); // Rifle is locked: unarmed, nothing fires, the reticle hidden
+        Host.SetAxis("Fire1", 1); Host.Run(0.3f); Host.SetAxis("Fire1", 0);
+        Assert.Equal((null, 0, true), (Shown(), GameObject.FindGameObjectsWithTag("Bolt").Length, fps.reticle.transform.localScale.x < 0.1f));
         Tap(KeyCode.Alpha2);
         Assert.Equal("Scanner", Shown());
         Tap(KeyCode.Alpha0);
         Assert.Null(Shown());
         fps.EquipWeapon(fps.weapons[2]); // as the vendor does, until all four are unlocked
         fps.EquipWeapon(fps.weapons[3]);
+        fps.EquipWeapon(fps.weapons[2]); // a gun taken again is the one equipped
+        Assert.Equal("Rifle", Shown());
         Tap(KeyCode.Alpha0);
         Tap(KeyCode.Alpha4); // the last weapon, from unarmed
         Assert.Equal("Charger", Shown());
@@ -280,7 +280,9 @@ public class GameJobTests1
         Host.Run(0.4f, 0.1f);
         string gun = Assert.Single(gunPos.Cast<Transform>()).name;
         Assert.Contains(gun, new[] { "Rifle", "Charger" });
-        Host.Run(3.2f, 0.1f);
+        Host.Run(1f, 0.1f); // the churn's pitch follows the rising wall
+        Assert.Equal(Util.Map(wall.localPosition.y, 2, 5.5f, 0.2f, 1), v.srcChurn.pitch, 1);
+        Host.Run(2.2f, 0.1f);
         Assert.True(wall.localPosition.y > 4.5f);
         Assert.Contains("pickup " + gun.ToUpper(), s.fps.actionText.text);
         Tap(KeyCode.E);
