@@ -311,8 +311,11 @@ public class MainScene
         bleedingEffect = cam.AddComponent<ShaderEffect_BleedingColors>();
         bleedingEffect.enabled = false;
         fps.playerCam = playerCam;
-        fps.CameraLook = head.AddComponent<MouseLookOmni2>();
-        fps.BodyLook = player.AddComponent<MouseLookOmni2>();
+        fps.CameraLook = head.AddComponent<MouseLook>();
+        fps.CameraLook.axes = MouseLook.RotationAxes.MouseY;
+        fps.CameraLook.minimumY = -fps.lookXLimit;
+        fps.CameraLook.maximumY = fps.lookXLimit;
+        fps.BodyLook = player.AddComponent<MouseLook>();
         var aim = player.AddComponent<MouseRaycaster>();
         aim.scanDistance = 30;
         aim.camera = cam.transform;

@@ -54,8 +54,8 @@ public class fpsplayer : MonoBehaviour
 	float eraseTextAfter = 0f;
 	bool textErased = false;
 
-	public MouseLookOmni2 CameraLook;
-	public MouseLookOmni2 BodyLook;
+	public MouseLook CameraLook;
+	public MouseLook BodyLook;
 
 	private planetscanner scannerWeapon;
 	MouseRaycaster aim;

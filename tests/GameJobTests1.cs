@@ -35,6 +35,7 @@ public class GameJobTests1
     static void Tap(KeyCode k) { Host.Press(k); Host.Step(Dt); Host.Release(k); Host.Step(Dt); }
     static int Count(Transform t, string name) => t.Cast<Transform>().Count(c => c.name == name);
     static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
+    static Vector3 Flat3(Vector3 v) => new Vector3(v.x, 0, v.z);
 
     [Fact] // 1
     public void ShipMaze_BuiltByStart()
@@ -166,7 +167,8 @@ public class GameJobTests1
     {
         var s = Scene();
         Transform cam = s.playerCam.transform;
-        s.fps.CameraLook.transform.localRotation = Quaternion.Euler(-90, 0, 0); // look up: a clear line
+        s.fps.CameraLook.enabled = false;
+        s.fps.CameraLook.transform.localRotation = Quaternion.Euler(-90, 0, 0); // look straight up: a clear line
         var n = Npc(s, cam.position + Vector3.up * 45); // in sight, past scanDistance
         var hl = n.highlighter;
         Transform marker = n.marker.transform;
@@ -213,6 +215,25 @@ public class GameJobTests1
         Assert.InRange(walk.Max() - walk.Min(), 1e-3f, (run.Max() - run.Min()) / 2);
         Host.Release(KeyCode.LeftShift);
         Host.SetAxis("Vertical", 0);
+
+        // the mouse: X turns body and camera alike, Y pitches the head alone, within its limits; walking stays level
+        Transform head = fps.CameraLook.transform;
+        bool Turned(float yaw, float pitch) => Quaternion.Angle(pl.rotation, Quaternion.Euler(0, yaw, 0)) < 0.1f
+            && Quaternion.Angle(head.localRotation, Quaternion.Euler(-pitch, 0, 0)) < 0.1f && Vector3.Angle(Flat3(cam.forward), pl.forward) < 0.1f;
+        Host.SetAxis("Mouse X", 1); Host.Run(3 * Dt); Host.SetAxis("Mouse X", 0);
+        Host.SetAxis("Mouse Y", 1); Host.Run(3 * Dt); Host.SetAxis("Mouse Y", 0);
+        Assert.True(Turned(30, 30));
+        Host.SetAxis("Vertical", 1);
+        Vector3 at = pl.position;
+        Assert.Equal(fps.walkingSpeed, Walk(new()), 2);
+        Assert.True(Mathf.Abs(pl.position.y - at.y) < 1e-3f && Vector3.Angle(pl.position - at, Flat3(cam.forward)) < 0.1f);
+        Host.SetAxis("Vertical", 0);
+        Host.SetAxis("Mouse Y", 9); Host.Step(Dt);
+        Assert.True(Turned(30, fps.lookXLimit));
+        fps.Disable();
+        Host.SetAxis("Mouse X", 1); Host.Step(Dt); Host.SetAxis("Mouse X", 0); Host.SetAxis("Mouse Y", 0);
+        Assert.True(Turned(30, fps.lookXLimit));
+        fps.Disable(false);
 
         var gun = fps.weapons[0];
         Host.Press(KeyCode.Mouse1);
