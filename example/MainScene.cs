@@ -275,9 +275,10 @@ public class MainScene
         sight.isTrigger = true;
         sight.radius = 15;
 
-        var gun = Obj("NpcGun", root, new Vector3(0.3f, -0.7f, 0.4f));
+        // As a rigged model holds it: under the torso bone, which turns to the player, and fired along it.
+        var gun = Obj("NpcGun", n.torsoBone.gameObject, new Vector3(0.3f, -0.1f, 0.4f));
         var w = gun.AddComponent<weapon>();
-        w.host = root.transform;
+        w.host = n.torsoBone;
         w.shotType = weapon.ShotType.AUTO;
         w.bulletPrefab = npcBulletPrefab;
         w.bulletForce = 1500;

@@ -5,6 +5,13 @@ public class bullet : MonoBehaviour
     public float energy = 25;
     // The player who fired it; NPC bullets have none.
     [HideInInspector] public fpsplayer host;
+    // Seconds a bullet that hits nothing flies before it is removed.
+    public float lifetime = 3;
+
+    void Start()
+    {
+        Destroy(gameObject, lifetime);
+    }
 
     void OnCollisionEnter(Collision col)
     {

@@ -104,25 +104,39 @@ public class GameJobTests1
         Assert.NotSame(n, Assert.Single(Object.FindObjectsOfType<npc>()));
     }
 
+    class Hits : MonoBehaviour { public int n; void OnTriggerEnter(Collider c) { if (c.tag == "Bullet") n++; } }
+
     [Fact] // 3
     public void NpcAttack_ShootsPlayerInSight_BulletShakesAndKicks()
     {
         var s = Scene();
+        s.spaceship.TurnOnLights(); // lights on (as GameJobTests2 does): the planet's shake runs in every LateUpdate
+        for (int i = 0; i < 40 && !s.spaceship.lightsOn; i++) Host.Step(0.1f);
         Vector3 p = s.player.transform.position;
         Transform cam = s.playerCam.transform;
-        var n = Npc(s, p + new Vector3(0, 2, 20), 180); // facing the player, beyond its sight
+        var n = Npc(s, p + new Vector3(0, 2, 20), 135); // 45 degrees off facing the player, beyond its sight
         Host.Run(0.3f);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
         n.transform.position = p + new Vector3(0, 2, 3);
+        var hits = s.player.AddComponent<Hits>();
         GameObject b = null;
         for (int f = 0; f < 60 && b == null; f++) { Host.Step(Dt); b = GameObject.FindGameObjectsWithTag("Bullet").FirstOrDefault(); }
         Assert.True(n.CanSeeTarget);
-        Assert.Equal(0, Quaternion.Angle(Quaternion.identity, cam.localRotation), 3);
         Host.Step(Dt);
-        Assert.True((b.GetComponent<Rigidbody>().velocity - n.transform.forward * n.currentWeapon.bulletForce * Dt).magnitude < 0.01f);
-        Host.Run(0.1f);
-        Assert.True(Quaternion.Angle(Quaternion.identity, cam.localRotation) > 1);
-        Assert.True(Get<Vector3>(s.fps, "recoilAngle").z < -1);
+        Assert.True((b.GetComponent<Rigidbody>().velocity - n.torsoBone.forward * n.currentWeapon.bulletForce * Dt).magnitude < 0.01f);
+        for (int f = 0; f < 60; f++)
+        {
+            int h = hits.n;
+            Host.Step(Dt);
+            if (hits.n > h) // this frame shows the hit's shake (not the planet's) and kick
+                Assert.True(Quaternion.Angle(Quaternion.identity, cam.localRotation) > 2 && Get<Vector3>(s.fps, "recoilAngle").z < -1);
+        }
+        n.enabled = false;
+        Host.Run(0.5f);
+        int fired = GameObject.FindGameObjectsWithTag("Bullet").Length;
+        Assert.InRange(hits.n, fired / 2 + 1, fired); // most reach him
+        Host.Run(b.GetComponent<bullet>().lifetime);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
     }
 
     [Fact] // 4
@@ -136,7 +150,7 @@ public class GameJobTests1
         Tap(KeyCode.Alpha1); // Blaster, AUTO
         Host.SetAxis("Fire1", 1);
         float end = Time.time + 0.5f;
-        while (fps.hitmarkerBase.color.a < 0.99f && Time.time < end) Host.Step(Dt);
+        while (fps.hitmarkerBase.color.a < 0.9f && Time.time < end) Host.Step(Dt);
         Assert.Equal((75f, true), (Get<float>(n, "health"), fps.audio_hitmark.isPlaying));
         while (n != null && Time.time < end) Host.Step(Dt);
         Assert.True(n == null && fps.audio_kill.isPlaying);
@@ -311,7 +325,7 @@ public class GameJobTests1
         Assert.Equal((100f, 0f), (Get<float>(n, "health"), fps.hitmarkerBase.color.a));
         Assert.True(Shoot(body, 100)); // a killing hit: the marker and the kill sound, no hit sound
         Assert.True(n == null && fps.audio_kill.isPlaying && !fps.audio_hitmark.isPlaying);
-        Assert.Equal(1f, fps.hitmarkerBase.color.a);
+        Assert.Equal(1 - 4 * Dt, fps.hitmarkerBase.color.a, 3); // raised, then eased by this frame's Update
 
         s.spaceship.lightsOn = true;
         var t = s.mapGen.thrusters.First(x => x.gameObject.activeInHierarchy);

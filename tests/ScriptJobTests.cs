@@ -361,7 +361,7 @@ public class ScriptJobTests
         });
         Host.Press(KeyCode.UpArrow);
         Host.Run(1, 0.1f);
-        Near(-10, rb.angularVelocity.x, 0.01f);
+        Near(-9, rb.angularVelocity.x, 0.01f); // the last frame's torque is integrated in the next step
         Near(0.1f, mr.material.GetFloat("_MotionAmount"), 0.011f); // read before this frame's torque
         Host.Run(2, 0.1f); // past the default cap of 7 rad/s and the clamp at 25
         Assert.True(rb.angularVelocity.x < -25);

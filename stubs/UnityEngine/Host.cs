@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Component> s_Components = new List<Component>();
         static readonly Stack<Context> s_Contexts = new Stack<Context>();
-        static readonly List<Object> s_DestroyQueue = new List<Object>();
+        static readonly List<(Object obj, float at)> s_DestroyQueue = new List<(Object, float)>();
         static readonly Dictionary<int, Action> s_Builders = new Dictionary<int, Action>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
@@ -144,7 +144,7 @@ namespace UnityEngine
 
         // ---- destroying ----
 
-        internal static void QueueDestroy(Object obj) => s_DestroyQueue.Add(obj);
+        internal static void QueueDestroy(Object obj, float at = 0) => s_DestroyQueue.Add((obj, at));
 
         internal static void DestroyGameObject(GameObject go)
         {
@@ -210,12 +210,13 @@ namespace UnityEngine
 
             foreach (var b in Behaviours())
                 if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Send(b, "Start"); }
+            // As Unity's player loop: the physics step and its trigger and collision messages, then Update.
+            Physics.Step(dt);
             foreach (var b in Behaviours())
                 if (b.m_Started && b.isActiveAndEnabled) Send(b, "Update");
 
             RunCoroutines();
             RunInvokes();
-            Physics.Step(dt);
 
             foreach (var b in Behaviours())
                 if (b.m_Started && b.isActiveAndEnabled) Send(b, "LateUpdate");
@@ -224,8 +225,8 @@ namespace UnityEngine
                 if (cam.isActiveAndEnabled) cam.Render();
             AudioSource.Mix(dt);
 
-            foreach (var obj in s_DestroyQueue.ToList()) Object.DestroyImmediate(obj);
-            s_DestroyQueue.Clear();
+            foreach (var d in s_DestroyQueue.ToList())
+                if (d.at <= Time.time) { s_DestroyQueue.Remove(d); Object.DestroyImmediate(d.obj); }
             if (s_PendingLoad is int load)
             {
                 ClearScene();

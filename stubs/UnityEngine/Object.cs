@@ -38,6 +38,12 @@ namespace UnityEngine
             if (!IsNull(obj)) Host.QueueDestroy(obj);
         }
 
+        // Destroyed at the end of the first frame t seconds from now.
+        public static void Destroy(Object obj, float t)
+        {
+            if (!IsNull(obj)) Host.QueueDestroy(obj, Time.time + t);
+        }
+
         public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
