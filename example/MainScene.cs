@@ -9,6 +9,7 @@ using UnityEngine.UI;
 public class MainScene
 {
     public const int FloorLayer = 8;
+    const int WallLayer = 9;
     const int IgnoreRaycast = 2;
 
     /// <summary>The scene built last (F5 in the pause menu builds a new one).</summary>
@@ -76,16 +77,18 @@ public class MainScene
         spaceship = ship.AddComponent<spaceship>();
         var grid = Obj("Grid", ship, new Vector3(40, 0, 40)).AddComponent<AStar.AStarGrid>();
         grid.walkableMask = 1 << FloorLayer;
-        grid.gridWorldSize = new Vector2(160, 160);
+        grid.unwalkableMask = 1 << WallLayer;
+        grid.gridWorldSize = new Vector2(165, 165); // node centres on the 10 m cells' centres and edges, where walls stand
         grid.nodeRadius = 2.5f;
         grid.rayHeight = 20;
         mapGen.mapGrid = grid;
         mapGen.deadalus = Obj("Deadalus", ship);
-        mapGen.hallwayPart = Hallway("HallwayPart", 1, 10, hallLight, thrusterMat);
-        mapGen.hallwayCorner = Hallway("HallwayCorner", 2, 30, hallLight, thrusterMat);
-        mapGen.hallwayT = Hallway("HallwayT", 3, 30, hallLight, thrusterMat);
-        mapGen.hallwayCross = Hallway("HallwayCross", 4, 30, hallLight, thrusterMat);
-        mapGen.hallwayEnd = Hallway("HallwayEnd", 5, 10, hallLight, thrusterMat);
+        Vector3 x = Vector3.right, z = Vector3.forward;
+        mapGen.hallwayPart = Hallway("HallwayPart", 1, Vector3.zero, new[] { x, -x }, false, hallLight, thrusterMat);
+        mapGen.hallwayCorner = Hallway("HallwayCorner", 2, x * 5, new[] { -x, z }, true, hallLight, thrusterMat);
+        mapGen.hallwayT = Hallway("HallwayT", 3, x * 5, new[] { -x, z, -z }, true, hallLight, thrusterMat);
+        mapGen.hallwayCross = Hallway("HallwayCross", 4, x * 5, new[] { -x, x, z, -z }, true, hallLight, thrusterMat);
+        mapGen.hallwayEnd = Hallway("HallwayEnd", 5, Vector3.zero, new[] { -x }, false, hallLight, thrusterMat);
         mapGen.hallwayInnerCorners = new[] { "InnerCornerA", "InnerCornerB" }.Select(n => Host.BuildPrefab(() =>
         {
             var corner = new GameObject(n);
@@ -125,19 +128,31 @@ public class MainScene
         return bolt;
     }
 
-    // A maze piece, modelled as an imported mesh is: turned -90 on X and scaled 100, its children in metres.
-    static GameObject Hallway(string name, int mapID, float floorSize, Material hallLight, Material thrusterMat) => Host.BuildPrefab(() =>
+    // A maze piece, modelled as an imported mesh is: turned -90 on X and scaled 100 (a plain piece 500 on X, the scale
+    // mapgeneration stretches some to: its mesh is modelled that much shorter, so every plain piece stays one cell), its
+    // children in metres. Each type is made for the yaw and offset mapgeneration gives it: its own 10 m cell centred at
+    // c, open towards its arms; a corner, T or cross also covers its arms' cells (the ones mapgeneration clears), open at
+    // their far ends. Walls stand on every other side of its cells, facing out; thrusters and windows on the first two.
+    static GameObject Hallway(string name, int mapID, Vector3 c, Vector3[] arms, bool coversArms, Material hallLight, Material thrusterMat) => Host.BuildPrefab(() =>
     {
         var root = new GameObject(name);
         root.transform.localRotation = Quaternion.Euler(-90, 0, 0);
-        root.transform.localScale = Vector3.one * 100;
+        root.transform.localScale = new Vector3(mapID == 1 ? 500 : 100, 100, 100);
         var h = root.AddComponent<hallway>();
         h.mapID = mapID;
         var t = root.transform;
+        var cells = arms.Where(a => coversArms).Select(a => c + a * 10).Append(c).ToList();
+        var open = arms.Select(a => c + a * (coversArms ? 15 : 5)).ToList();
+        var sides = cells.SelectMany(cell => new[] { Vector3.forward, -Vector3.forward, Vector3.right, -Vector3.right }.Select(d => (at: cell + d * 5, d)))
+            .Where(s => !open.Contains(s.at) && !cells.Contains(s.at + s.d * 5)).ToList();
+        Vector3 Yaw(Vector3 d) => new Vector3(0, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0);
 
-        var floor = Obj("Floor", t, new Vector3(0, -0.1f, 0), layer: FloorLayer).AddComponent<BoxCollider>();
-        floor.size = new Vector3(floorSize, 0.2f, floorSize);
-        floor.gameObject.AddComponent<MeshRenderer>();
+        foreach (var cell in cells)
+        {
+            var floor = Obj("Floor", t, cell + new Vector3(0, -0.1f, 0), layer: FloorLayer).AddComponent<BoxCollider>();
+            floor.size = new Vector3(10, 0.2f, 10);
+            floor.gameObject.AddComponent<MeshRenderer>();
+        }
 
         h.lightObj = Obj("Light", t, new Vector3(0, 4, 0));
         h.light = h.lightObj.AddComponent<Light>();
@@ -146,38 +161,38 @@ public class MainScene
         h.lightMat = Mat("LightOn");
         h.lightswitch = Sound(h.lightObj);
 
-        h.thrusters = new[] { 4.5f, -4.5f }.Select(x =>
+        h.thrusters = sides.Take(2).Select(s =>
         {
-            var go = Obj("Thruster", t, new Vector3(x, 1, 0));
+            var go = Obj("Thruster", t, s.at + new Vector3(0, 1, 0) - s.d * 0.5f, Yaw(s.d));
             var th = go.AddComponent<thruster>();
             th.render = go.AddComponent<MeshRenderer>();
             th.render.sharedMaterial = thrusterMat;
             th.audio_engage = Sound(go);
             th.powerToColor = Grad(Color.white, Color.red);
-            go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 2);
+            go.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
             go.SetActive(false);
             return th;
         }).ToArray();
 
-        h.walls = new[] { 1, -1 }.Select(side =>
+        h.walls = sides.Select(s =>
         {
             // Pivot on the floor, as a wall mesh's is: what mapgeneration mounts on it (vendors) stands on the floor.
-            var wall = Obj("Wall", t, new Vector3(side * 5, 0, 0), new Vector3(0, side * 90, 0));
+            var wall = Obj("Wall", t, s.at, Yaw(s.d), layer: WallLayer);
             var box = wall.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 2.5f, 0);
-            box.size = new Vector3(floorSize, 5, 0.2f);
+            box.size = new Vector3(10, 5, 0.2f);
             return wall;
         }).ToArray();
-        h.windows = new[] { 1, -1 }.Select(side =>
+        h.windows = sides.Take(2).Select(s =>
         {
-            var window = Obj("Window", t, new Vector3(side * 4.9f, 3, 0));
+            var window = Obj("Window", t, s.at + new Vector3(0, 3, 0) - s.d * 0.1f);
             window.AddComponent<MeshRenderer>();
             return window;
         }).ToArray();
 
         var corners = Obj("Corners", t);
         h.bigCornerL = Obj("BigCornerL", corners.transform, new Vector3(-4, 0, 4));
-        h.bigCorner = Obj("BigCorner", corners.transform, new Vector3(0, 0, 4));
+        h.bigCorner = Obj("BigCorner", corners.transform, c + new Vector3(-5, 0, 5)); // a corner's inner corner, between its -x and +z arms
         h.bigCornerR = Obj("BigCornerR", corners.transform, new Vector3(4, 0, 4));
         return root;
     });

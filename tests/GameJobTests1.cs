@@ -13,12 +13,12 @@ public class GameJobTests1
     const float Dt = 1 / 60f;
     const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-    static MainScene Scene(Action<MainScene> setup = null)
+    static MainScene Scene(Action<MainScene> setup = null, int seed = 5)
     {
-        Random.InitState(5);
+        Random.InitState(seed);
         var s = MainScene.Build();
         // the carve's own System.Random, seeded too: every run gets the same maze
-        typeof(mapgeneration).GetField("rnd", Private).SetValue(s.mapGen, new System.Random(5));
+        typeof(mapgeneration).GetField("rnd", Private).SetValue(s.mapGen, new System.Random(seed));
         setup?.Invoke(s);
         Host.Step(Dt); // every Start: mapgeneration builds the maze
         return s;
@@ -73,6 +73,21 @@ public class GameJobTests1
         Assert.Same(s.ship.transform, s.player.transform.parent);
         Assert.Equal((-2 * g.height, 0f), (pos.z, (pos.x + 2 * g.width) % 10));
         Assert.True(g.mapGrid.NodeFromWorldPoint(pos).walkable);
+        Assert.DoesNotContain(pieces.SelectMany(p => p.walls), w => g.mapGrid.NodeFromWorldPoint(w.transform.position).walkable); // paths never cross walls
+
+        void Corridors(MainScene m) // nothing stands between a piece's centre and a neighbour's, 1 m up
+        {
+            m.player.transform.position += Vector3.up * 50;
+            Vector3 C(Vector2Int c) => new Vector3(c.x * 10 - 2 * g.width, 1, c.y * 10 - 2 * g.height);
+            foreach (var p in Object.FindObjectsOfType<hallway>())
+                foreach (var n in p.neighbors)
+                {
+                    Vector3 a = C(p.pos), b = C(p.pos + n);
+                    Assert.False(Physics.Raycast(a, b - a, out _, 10) || Physics.Raycast(b, a - b, out _, 10), $"{p.pos.x},{p.pos.y} to {n.x},{n.y}");
+                }
+        }
+        Corridors(s);
+        Corridors(Scene(seed: 9)); // a maze with a cross
     }
 
     [Fact] // 2

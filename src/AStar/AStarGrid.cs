@@ -5,11 +5,13 @@ namespace AStar
 {
     /// <summary>
     /// A grid of nodes over gridWorldSize (x along world X, y along world Z) centred on this
-    /// transform. A node is walkable where a ray cast down from rayHeight above hits walkableMask.
+    /// transform. A node is walkable where the nearest collider on walkableMask or unwalkableMask that a ray cast down
+    /// from rayHeight above hits is on walkableMask: a wall standing on the floor there makes it unwalkable.
     /// </summary>
     public class AStarGrid : MonoBehaviour
     {
         public LayerMask walkableMask;
+        public LayerMask unwalkableMask;
         public Vector2 gridWorldSize = new Vector2(150, 150);
         public float nodeRadius = 1;
         public float rayHeight = 10;
@@ -39,7 +41,8 @@ namespace AStar
                     Vector3 rayOrigin = new Vector3(worldPoint.x, transform.position.y + rayHeight, worldPoint.z);
 
                     RaycastHit hit;
-                    bool walkable = Physics.Raycast(rayOrigin, Vector3.down, out hit, rayHeight * 2, walkableMask);
+                    bool walkable = Physics.Raycast(rayOrigin, Vector3.down, out hit, rayHeight * 2, walkableMask | unwalkableMask)
+                        && (walkableMask & 1 << hit.collider.gameObject.layer) != 0;
                     if (walkable)
                         worldPoint = hit.point;
 
