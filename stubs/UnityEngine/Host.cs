@@ -144,7 +144,7 @@ namespace UnityEngine
 
         // ---- destroying ----
 
-        internal static void QueueDestroy(Object obj, float at = 0) => s_DestroyQueue.Add((obj, at));
+        internal static void QueueDestroy(Object obj, float at) => s_DestroyQueue.Add((obj, at));
 
         internal static void DestroyGameObject(GameObject go)
         {

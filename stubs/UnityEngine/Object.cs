@@ -33,13 +33,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Cloner.Clone(original, position, rotation);
 
-        public static void Destroy(Object obj)
-        {
-            if (!IsNull(obj)) Host.QueueDestroy(obj);
-        }
-
-        // Destroyed at the end of the first frame t seconds from now.
-        public static void Destroy(Object obj, float t)
+        // Destroyed at the end of the first frame t seconds from now (this frame's end by default).
+        public static void Destroy(Object obj, float t = 0)
         {
             if (!IsNull(obj)) Host.QueueDestroy(obj, Time.time + t);
         }
