@@ -388,7 +388,7 @@ public class fpsplayer : MonoBehaviour
 				reticle.HideReticle(false);
 				playerCam.fieldOfView = Mathf.Lerp(playerCam.fieldOfView, aiming ? currentWeapon.zoomFOV : baseFOV, Time.deltaTime * 6);
 				Vector3 aimAngle = aiming ? currentWeapon.aimAngle : Vector3.zero;
-				modifiedAngle = Vector3.Lerp(modifiedAngle, camBaseRotation + aimAngle, Time.deltaTime*3);
+				modifiedAngle = Vector3.Lerp(modifiedAngle, aimAngle, Time.deltaTime*3);
 				// This is a vertical head bob only while moving forward or back. It is stronger
 				// when running, and its speed grows with forward speed, clamped between 1 and
 				// runningSpeed/1.5.

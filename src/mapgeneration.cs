@@ -278,6 +278,7 @@ public class mapgeneration : MonoBehaviour
         // With trimming off, the straight pieces next to junctions stay in place.
         if (!enableTrimPass)
             return;
+        litHallways.Remove(hallwayScripts[i, j]);
         DestroyImmediate(hallwayParts[i, j]);
         hallwayScripts[i, j] = null;
         hallwayParts[i, j] = null;
@@ -469,6 +470,7 @@ public class mapgeneration : MonoBehaviour
 
                         // Destroyed now rather than at frame end, since the grid slot is reused at
                         // once.
+                        litHallways.Remove(hallwayScripts[i, j]);
                         DestroyImmediate(hallwayParts[i, j]);
 
                         hallwayParts[i, j] = part;
@@ -734,8 +736,9 @@ public class mapgeneration : MonoBehaviour
         Vector3 player = Vector3.zero;
         // Integer Range excludes the top, so for a 15-cell grid the start is 0 to 9.
         int startI = UnityEngine.Random.Range(0, Maze.GetUpperBound(0) - 4);
-        int startJ = UnityEngine.Random.Range(0, Maze.GetUpperBound(0) - 4);
-        for (int i = startI; i <= Maze.GetUpperBound(0); i++)
+        int startJ = UnityEngine.Random.Range(0, Maze.GetUpperBound(1) - 4);
+        // Vector3.zero doubles as the not-yet-found marker, so the first plain piece found is kept.
+        for (int i = startI; i <= Maze.GetUpperBound(0) && player == Vector3.zero; i++)
         {
             for (int j = startJ; j <= Maze.GetUpperBound(1); j++)
             {

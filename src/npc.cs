@@ -64,9 +64,7 @@ public class npc : MonoBehaviour
 		animator.SetFloat("MoveZ", pathfinding.curSpeed);
 		animator.SetBool("moving", (pathfinding.isFollowing) && (pathfinding.curSpeed > 1.2f));
 		if (markerRenderer != null) {
-			// Health is divided by 100, not maxHealth, so the gradient is only exact when
-			// maxHealth is 100.
-			markerRenderer.material.SetColor("_TintColor", Color.Lerp(markerRenderer.material.GetColor("_TintColor"), HealthColors.Evaluate(health/100f), Time.deltaTime * 4));
+			markerRenderer.material.SetColor("_TintColor", Color.Lerp(markerRenderer.material.GetColor("_TintColor"), HealthColors.Evaluate(health/maxHealth), Time.deltaTime * 4));
 		}
 	}
 	void LateUpdate()

@@ -72,9 +72,9 @@ public class planet : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // onRange is the key, so two effects with the same range make Add throw.
+        // onRange is the key, so of two effects with the same range the later one is kept.
         foreach (OrbitEffect ef in orbitEffects)
-            effectByDistance.Add(ef.onRange, ef);
+            effectByDistance[ef.onRange] = ef;
     }
 
     void OnDrawGizmos()

@@ -62,10 +62,15 @@ public class shadereffector : MonoBehaviour
     }
 
     /// <summary>
-    /// Passing null keeps the previous currentEffectName.
+    /// Passing null keeps the previous currentEffectName. The scripts of an effect that is
+    /// replaced or cleared are disabled.
     /// </summary>
     public void SetCurrent(planet.OrbitEffect fx)
     {
+        if (currentEffect != null && currentEffect != fx)
+            foreach (MonoBehaviour script in currentEffect.script)
+                if (script != null)
+                    script.enabled = false;
         currentEffect = fx;
         if (fx != null)
             currentEffectName = fx.name;

@@ -157,6 +157,7 @@ public class weaponvendor : MonoBehaviour
         pressDelay = 1;
         gunSpawned = false;
         rafflingTime = 0;
+        animationVector = Vector3.one;
         isRaffling = false;
         player.SetActionText("", 4);
         srcClick.Play();

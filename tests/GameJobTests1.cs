@@ -100,6 +100,7 @@ public class GameJobTests1
         Assert.Empty(Object.FindObjectsOfType<npc>());
         Host.Run(0.4f, 0.1f);
         var n = Assert.Single(Object.FindObjectsOfType<npc>());
+        Assert.True(n.transform.position.x < Object.FindObjectsOfType<hallway>().Max(h => h.transform.position.x) - 5); // the first plain piece from a random start, not the last column's
         var unit = n.GetComponent<AStarUnit>();
         float walked = 0;
         for (int f = 0; f < 60; f++)
@@ -339,6 +340,7 @@ public class GameJobTests1
         Assert.Equal(gun, s.fps.weapons.Single(w => w.gameObject.activeSelf).name);
         Host.Run(2f, 0.1f);
         Assert.True(wall.localPosition.y < 2.1f && !v.srcChurn.isPlaying);
+        Assert.True((v.transform.localScale - Vector3.one).magnitude < 0.02f, $"{v.transform.localScale}"); // back to its size
         Tap(KeyCode.E);
         Assert.True(v.srcChurn.isPlaying);
     }

@@ -58,15 +58,17 @@ public class GameJobTests2
         Assert.Contains("AstroTerminal", s.fps.actionText.text);
         Tap(KeyCode.E); // computer reads GetKeyUp
         Assert.True(s.spaceship.narration.isPlaying && s.spaceship.narrationClips.Contains(s.spaceship.narration.clip));
-        int lit = Lit(), step = 0;
+        int lit = Lit(), step = 0, idle = 0, maxIdle = 0;
         for (int i = 0; i < 53; i++)
         {
             Host.Step(Dt);
             step = Mathf.Max(step, Lit() - lit);
+            idle = Lit() > lit ? 0 : idle + 1;
+            maxIdle = Mathf.Max(maxIdle, idle);
             lit = Lit();
             if (i == 20) Assert.False(s.spaceship.lightsOn || s.spaceship.allowGravity || s.map.activeSelf);
         }
-        Assert.True(lit >= 2 && step == 1, $"{lit} lit, at most {step} a frame"); // one by one
+        Assert.True(lit >= 2 && step == 1 && maxIdle == 1, $"{lit} lit, at most {step} a frame, {maxIdle} idle"); // one by one, 0.06 s apart
         Assert.True(s.spaceship.lightsOn && s.spaceship.allowGravity && s.map.activeSelf); // the narration has ended
         Assert.Equal("", s.fps.actionText.text);
         s.player.transform.position += Vector3.up * 50; // out, then into the last terminal
@@ -184,19 +186,22 @@ public class GameJobTests2
         float far = Shake();
         Assert.InRange(far, 0.2f, 0.45f);
 
-        PlaceAt(s, venus, 4000);
-        s.bwEffect.intensity = 0;
-        Host.Step(Dt);
-        Assert.Null(fx.currentEffect); // beyond every effect
-        Assert.True(frame.blitMaterial == null && frame.blitSource != null); // intensity 0: a plain copy
-
         PlaceAt(s, venus, 1000);
         Host.Run(1, Dt);
         Assert.Equal("Bleeding", fx.currentEffectName);
+        Assert.False(s.bwEffect.enabled); // the effect replaced is off
         Assert.Equal("Hidden/BleedingColors", frame.blitMaterial.shader.name);
         Near(0.5f, frame.blitMaterial.GetFloat("_Intensity"), 0.05f);
         Near(0.5f, frame.blitMaterial.GetFloat("_ValueX"), 0.01f);
         Assert.InRange(Shake(), 3 * far, 5 * far);
+
+        PlaceAt(s, venus, 4000);
+        Host.Step(Dt);
+        Assert.True(fx.currentEffect == null && !s.bleedingEffect.enabled); // beyond every effect: none on
+        s.bwEffect.enabled = true;
+        s.bwEffect.intensity = 0;
+        Host.Step(Dt);
+        Assert.True(frame.blitMaterial == null && frame.blitSource != null); // intensity 0: a plain copy
     }
 
     [Fact] // 13
