@@ -62,10 +62,11 @@ public class GameJobTests2
         for (int i = 0; i < 53; i++)
         {
             Host.Step(Dt);
-            step = Mathf.Max(step, Lit() - lit);
-            idle = Lit() > lit ? 0 : idle + 1;
+            int now = Lit();
+            step = Mathf.Max(step, now - lit);
+            idle = now > lit ? 0 : idle + 1;
             maxIdle = Mathf.Max(maxIdle, idle);
-            lit = Lit();
+            lit = now;
             if (i == 20) Assert.False(s.spaceship.lightsOn || s.spaceship.allowGravity || s.map.activeSelf);
         }
         Assert.True(lit >= 2 && step == 1 && maxIdle == 1, $"{lit} lit, at most {step} a frame, {maxIdle} idle"); // one by one, 0.06 s apart
