@@ -1,4 +1,4 @@
-// Script jobs 19-28 (JOBS.md): each script on a GameObject of the stand-in's scene, stepped frame by frame.
+// Each script on a GameObject of the stand-in's scene, stepped frame by frame.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -28,7 +28,7 @@ public class ScriptJobTests
     static void Near(float expected, float actual, float tol = 1e-3f) => Assert.InRange(actual, expected - tol, expected + tol);
     static void Near(Vector3 expected, Vector3 actual, float tol = 1e-3f) => Assert.True((expected - actual).magnitude <= tol, $"expected {expected}, got {actual}");
 
-    [Fact] // 19
+    [Fact]
     public void AmbientNoise_FillsBothChannelsWithSineAndNoiseWithinGain()
     {
         AudioSource src = null; AmbientNoise noise = null;
@@ -54,7 +54,7 @@ public class ScriptJobTests
         Assert.InRange(l.Average(), 0.04f, 0.06f); // noise centred on offset * gain
     }
 
-    [Fact] // 20
+    [Fact]
     public void MusicLoop_PlaysOneRandomClipAtATimeWithRandomGapsAtVolume()
     {
         var clips = new AudioSource[3];
@@ -89,7 +89,7 @@ public class ScriptJobTests
         Assert.True(starts >= 9 && played.Count >= 2);
     }
 
-    [Fact] // 21
+    [Fact]
     public void StepSound_SpaceshipEnteringPlaysAtMostOncePerDelayCap()
     {
         AudioSource src = null; Transform ship = null, rock = null;
@@ -118,7 +118,7 @@ public class ScriptJobTests
         Assert.True(src.isPlaying);
     }
 
-    [Fact] // 22
+    [Fact]
     public void CameraShader_DepthModeClampedRadiusAndFrameBlittedThroughAtmosphere()
     {
         Camera cam = null; CameraShader shader = null;
@@ -142,7 +142,7 @@ public class ScriptJobTests
         Near(150, mat.GetFloat("atmosphereRadius"));
     }
 
-    [Fact] // 23
+    [Fact]
     public void ShaderToTexture_DispatchesCSMainOverRandomWriteTextureAtStart()
     {
         var compute = new ComputeShader("Other", "CSMain");
@@ -154,7 +154,7 @@ public class ScriptJobTests
         Assert.True(tex.enableRandomWrite && tex.created && tex.width == 256 && tex.height == 256);
     }
 
-    [Fact] // 24
+    [Fact]
     public void Spinners_RotateRingAndRotateInLocalOrWorldSpace()
     {
         Transform spin = null, ringT = null; Rotate local = null, world = null, random = null;
@@ -180,7 +180,7 @@ public class ScriptJobTests
         Assert.True(Vector3.Angle(Vector3.up, random.rotation) > 1);
     }
 
-    [Fact] // 24
+    [Fact]
     public void WarpScaleAndFloat_PulseBobAndSink()
     {
         Transform warp = null, bob = null, still = null;
@@ -204,7 +204,7 @@ public class ScriptJobTests
         Assert.InRange(bob.position.y, 8, 11);
     }
 
-    [Fact] // 24
+    [Fact]
     public void BulletMoveCirclesOriginAndCameraSwaySwaysUntilDisabled()
     {
         Rigidbody rb = null; CameraSway sway = null;
@@ -228,7 +228,7 @@ public class ScriptJobTests
         Assert.True(sway == null && last == cam.localEulerAngles);
     }
 
-    [Fact] // 24
+    [Fact]
     public void RotateToCamAndBillboard_FaceTheMainCamera()
     {
         Transform look = null, board = null;
@@ -243,7 +243,7 @@ public class ScriptJobTests
         Near(Vector3.left, board.forward); // upright, its back turned to the camera
     }
 
-    [Fact] // 25
+    [Fact]
     public void FadeInAndSplashText_FadeAndPop()
     {
         Image fading = null, clear = null; Text splash = null, later = null;
@@ -271,7 +271,7 @@ public class ScriptJobTests
         Assert.True(later.color.a > 0.5f && later.transform.localScale.x > 0.9f);
     }
 
-    [Fact] // 25
+    [Fact]
     public void CopyAlphaStarAndRenderOnRange_FollowTheirSources()
     {
         Image to = null; SpriteRenderer spriteTo = null, spriteTo2 = null; TextMesh textTo = null;
@@ -319,7 +319,7 @@ public class ScriptJobTests
         Assert.True(far.enabled && !near.enabled);
     }
 
-    [Fact] // 26
+    [Fact]
     public void MouseLookOmni2_WithoutKeyLocksCursorAndTurnsByMouse()
     {
         Cursor.lockState = CursorLockMode.None;
@@ -349,7 +349,7 @@ public class ScriptJobTests
         Near(10, look.eulerAngles.y, 0.01f);
     }
 
-    [Fact] // 27
+    [Fact]
     public void WheelController_ArrowKeysTorqueAndMotionAmountFollowsSpinClamped()
     {
         Rigidbody rb = null; MeshRenderer mr = null;
@@ -372,7 +372,7 @@ public class ScriptJobTests
         Assert.Equal(-0.25f, mr.material.GetFloat("_MotionAmount"));
     }
 
-    [Fact] // 28
+    [Fact]
     public void Orbit_ScalesGravityWithHeightDampsMidHeightAndTakesPlanetSky()
     {
         Camera cam = null; FirstPersonController fpc = null;

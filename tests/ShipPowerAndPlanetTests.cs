@@ -1,10 +1,11 @@
-// Game jobs 9-18 (JOBS.md), each in the main scene that MainScene.Build() makes, stepped frame by frame.
+// The ship's power, intro, gravity, thrusters and pause, and the planets, black hole and spacecraft
+// around it, each in the main scene that MainScene.Build() makes, stepped frame by frame.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class GameJobTests2
+public class ShipPowerAndPlanetTests
 {
     const float Dt = 0.05f;
 
@@ -44,7 +45,7 @@ public class GameJobTests2
 
     static void Near(float expected, float actual, float tol) => Assert.InRange(actual, expected - tol, expected + tol);
 
-    [Fact] // 9
+    [Fact]
     public void Terminal_EPowersTheShip_OnceForAll()
     {
         var s = Scene();
@@ -79,7 +80,7 @@ public class GameJobTests2
         Assert.Equal("", s.fps.actionText.text); // spent: no prompt
     }
 
-    [Fact] // 10
+    [Fact]
     public void Intro_Fades_ActionTextShowsFadesAndGrows()
     {
         var s = Scene();
@@ -106,7 +107,7 @@ public class GameJobTests2
         Assert.Equal("", text.text);
     }
 
-    [Fact] // 11
+    [Fact]
     public void ShipGravity_PlanetsPullTheMapAndDriveTheHud()
     {
         var s = Powered(centred: true);
@@ -140,7 +141,7 @@ public class GameJobTests2
         Assert.True(icon.transform.localScale.x > 0.79f && icon.sprite.color.a > 0.99f); // far: full size
     }
 
-    [Fact] // 11: critically near, inside 220, near icons, past 7200
+    [Fact] // critically near, inside 220, near icons, past 7200
     public void ShipGravity_DistanceThresholds()
     {
         var s = Powered(centred: true);
@@ -168,7 +169,7 @@ public class GameJobTests2
         Assert.True(sp.fin.activeSelf);
     }
 
-    [Fact] // 12
+    [Fact]
     public void PlanetEffects_ByDistance()
     {
         var s = Powered(centred: true);
@@ -205,7 +206,7 @@ public class GameJobTests2
         Assert.True(frame.blitMaterial == null && frame.blitSource != null); // intensity 0: a plain copy
     }
 
-    [Fact] // 13
+    [Fact]
     public void Thrusters_BoltAndPlayerPushTheShip()
     {
         var s = Scene();
@@ -234,7 +235,7 @@ public class GameJobTests2
         Near(1 - 50f / 300, t.render.material.color.g, 0.01f);
     }
 
-    [Fact] // 14
+    [Fact]
     public void Planets_SpinOrbitLightAndSigil()
     {
         var s = Powered();
@@ -251,7 +252,7 @@ public class GameJobTests2
         Assert.True(venus.sigils.ToHashSet().SetEquals(Enumerable.Range(0, 30).Select(_ => venus.GetSigil())));
     }
 
-    [Fact] // 15
+    [Fact]
     public void PlanetScanner_ShowsScannableInfo()
     {
         var s = Powered();
@@ -278,7 +279,7 @@ public class GameJobTests2
         Assert.Equal(1, s.fps.subtitle.color.a, 2);
     }
 
-    [Fact] // 16
+    [Fact]
     public void BlackHole_GrowsPullsAndEats()
     {
         var s = Powered();
@@ -315,7 +316,7 @@ public class GameJobTests2
         Assert.True(mat.GetFloat("_RingRadius") > 4.4f);
     }
 
-    [Fact] // 17
+    [Fact]
     public void NpcSpacecraft_FliesAndBendsNearPlanets()
     {
         var s = Scene();
@@ -343,7 +344,7 @@ public class GameJobTests2
         Near(1000 * Dt / 20, craft.trails[0].widthMultiplier, 0.15f);
     }
 
-    [Fact] // 18
+    [Fact]
     public void Pause_MenuReloadQuit()
     {
         var s = Scene();

@@ -1,4 +1,5 @@
-// Game jobs 1-8 (JOBS.md) and the bullet's cases, in the main scene that MainScene.Build() makes.
+// The maze, boarding NPCs, the player's movement, aim and weapons, the vendor and the bullet,
+// in the main scene that MainScene.Build() makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-public class GameJobTests1
+public class MazeNpcAndWeaponTests
 {
     const float Dt = 1 / 60f;
     const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -37,7 +38,7 @@ public class GameJobTests1
     static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
     static Vector3 Flat3(Vector3 v) => new Vector3(v.x, 0, v.z);
 
-    [Fact] // 1
+    [Fact]
     public void ShipMaze_BuiltByStart()
     {
         var s = Scene(x => { x.mapGen.maxPCsOnMap = 1; x.mapGen.maxVendorsOnMap = 2; }); // below what this maze holds
@@ -91,7 +92,7 @@ public class GameJobTests1
         Corridors(Scene(seed: 9)); // a maze with a cross
     }
 
-    [Fact] // 2
+    [Fact]
     public void NpcBoarding_SpawnsWalksToPlayerRespawns()
     {
         var s = Scene();
@@ -123,11 +124,11 @@ public class GameJobTests1
 
     class Hits : MonoBehaviour { public int n; void OnTriggerEnter(Collider c) { if (c.tag == "Bullet") n++; } }
 
-    [Fact] // 3
+    [Fact]
     public void NpcAttack_ShootsPlayerInSight_BulletShakesAndKicks()
     {
         var s = Scene();
-        s.spaceship.TurnOnLights(); // lights on (as GameJobTests2 does): the planet's shake runs in every LateUpdate
+        s.spaceship.TurnOnLights(); // lights on (as ShipPowerAndPlanetTests does): the planet's shake runs in every LateUpdate
         for (int i = 0; i < 40 && !s.spaceship.lightsOn; i++) Host.Step(0.1f);
         Vector3 p = s.player.transform.position;
         Transform cam = s.playerCam.transform;
@@ -156,7 +157,7 @@ public class GameJobTests1
         Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
     }
 
-    [Fact] // 4
+    [Fact]
     public void PlayerFire_AutoSingleCharged_BoltsWoundAndKill()
     {
         var s = Scene(x => x.fps.unlockedWeapons = 4);
@@ -192,7 +193,7 @@ public class GameJobTests1
         Assert.Equal((1, 1), Charged());
     }
 
-    [Fact] // 5
+    [Fact]
     public void Marking_LookedAtNpcInRangeHighlightedMarked_Reverts()
     {
         var s = Scene();
@@ -215,7 +216,7 @@ public class GameJobTests1
         Assert.Same(hl.baseMaterial[0], hl.meshRender.sharedMaterials[0]);
     }
 
-    [Fact] // 6
+    [Fact]
     public void MovementAndAim_JumpWalkRunBob_RightMouseZooms()
     {
         var s = Scene();
@@ -277,7 +278,7 @@ public class GameJobTests1
         Assert.InRange(s.playerCam.fieldOfView, 65, 70);
     }
 
-    [Fact] // 7
+    [Fact]
     public void Weapons_UnlockedSwitchByKeysAndScroll_LabelSubtitle()
     {
         var fps = Scene().fps;
@@ -315,7 +316,7 @@ public class GameJobTests1
         Assert.Equal("Charger", Shown());
     }
 
-    [Fact] // 8
+    [Fact]
     public void WeaponVendor_RafflePickupEquips_ThenReopens()
     {
         var s = Scene();
@@ -345,7 +346,7 @@ public class GameJobTests1
         Assert.True(v.srcChurn.isPlaying);
     }
 
-    [Fact] // bullet.cs
+    [Fact]
     public void Bullet_HostlessKillingAndThrusterHits()
     {
         var s = Scene();
