@@ -23,10 +23,10 @@ public class npcspacecraft : MonoBehaviour
 		Vector3 moveForce = transform.forward * moveSpeed * Time.deltaTime;
 		// The pull fades every frame unless planets keep adding to it, so leaving a planet's range
 		// lets the ship drift back to its own heading.
-		gravityForce = Vector3.Lerp(gravityForce, Vector3.zero, Time.deltaTime * 1);
+		gravityForce = Vector3.Lerp(gravityForce, Vector3.zero, Time.deltaTime);
 		// Velocity trails the gravity pull slowly, at a rate of 0.1 per second, so paths bend
 		// gently.
-		velocity = Vector3.Lerp(velocity, Vector3.zero + gravityForce, Time.deltaTime * 0.1f);
+		velocity = Vector3.Lerp(velocity, gravityForce, Time.deltaTime * 0.1f);
 		transform.position += moveForce + (velocity) * Time.deltaTime;
 		
 		foreach(TrailRenderer trail in trails)

@@ -245,17 +245,17 @@ public class spaceship : MonoBehaviour
             player.DampenSound(soundDampen, Mathf.Clamp(1 / toAttractorVec.magnitude * 2000, 0, 8));
             player.HandleStaticNoise(masterAttractor.noiseEffect ? toAttractorVec.magnitude : 0);
 
-            var mastSect = masterAttractor.GetCurrentOrbitEffect(toAttractorVec.magnitude);
+            var masterEffect = masterAttractor.GetCurrentOrbitEffect(toAttractorVec.magnitude);
             foreach (shadereffector shader in playerShaders)
             {
-                shader.SetCurrent(mastSect);
+                shader.SetCurrent(masterEffect);
                 shader.UpdateEffects(toAttractorVec.magnitude, masterAttractor);
             }
 
             // Shake strength is (1000 / distance) squared, capped at 60: 1000 units gives 1, 500
             // gives 4, about 129 or less hits the cap.
-            float pow = Mathf.Clamp(1 / (toAttractorVec.magnitude * toAttractorVec.magnitude / 1000 / 1000), 0,60);
-            shipShake = Vector3.Lerp(shipShake, new Vector3(Mathf.Cos(Time.time * pow) * 1.5f * pow, Mathf.Sin(Time.time * pow) * 3.5f * pow, 0), Time.deltaTime * 4);
+            float shakePower = Mathf.Clamp(1 / (toAttractorVec.magnitude * toAttractorVec.magnitude / 1000 / 1000), 0,60);
+            shipShake = Vector3.Lerp(shipShake, new Vector3(Mathf.Cos(Time.time * shakePower) * 1.5f * shakePower, Mathf.Sin(Time.time * shakePower) * 3.5f * shakePower, 0), Time.deltaTime * 4);
 
             Vector3 scale = Vector3.one * 1.25f;
 
@@ -326,10 +326,10 @@ public class spaceship : MonoBehaviour
             {
                 showSigil = false;
             }
-            // 57.29578 converts radians to degrees; the result is the bearing to the planet in the
-            // ship's XZ plane, offset by player yaw so the compass turns with the view.
-            var temp = 180 + Mathf.Atan2(toAttractorVec.z, toAttractorVec.x) * 57.29578F + player.transform.eulerAngles.y + 90;
-            planetCompass.transform.rotation = Quaternion.Lerp(planetCompass.transform.rotation, Quaternion.Euler(0, 0, temp), Time.deltaTime * 4);
+            // The bearing to the planet in the ship's XZ plane, offset by player yaw so the compass
+            // turns with the view.
+            var bearing = 180 + Mathf.Atan2(toAttractorVec.z, toAttractorVec.x) * Mathf.Rad2Deg + player.transform.eulerAngles.y + 90;
+            planetCompass.transform.rotation = Quaternion.Lerp(planetCompass.transform.rotation, Quaternion.Euler(0, 0, bearing), Time.deltaTime * 4);
 
         }
         else
@@ -365,8 +365,8 @@ public class spaceship : MonoBehaviour
                 planetIcon2.sprite = secondaryAttractor.planetIcon;
                 planetIcon2.transform.localScale = scale;
             }
-            var temp = 180 + Mathf.Atan2(toAttractorVec.z, toAttractorVec.x) * 57.29578F + player.transform.eulerAngles.y + 90;
-            planetCompass2.transform.rotation = Quaternion.Lerp(planetCompass2.transform.rotation, Quaternion.Euler(0, 0, temp), Time.deltaTime * 4);
+            var bearing = 180 + Mathf.Atan2(toAttractorVec.z, toAttractorVec.x) * Mathf.Rad2Deg + player.transform.eulerAngles.y + 90;
+            planetCompass2.transform.rotation = Quaternion.Lerp(planetCompass2.transform.rotation, Quaternion.Euler(0, 0, bearing), Time.deltaTime * 4);
 
         }
         else
@@ -376,16 +376,16 @@ public class spaceship : MonoBehaviour
         shipView.transform.localEulerAngles = shipViewBaseRot+shipShake;
         // Velocity drifts slowly toward the scaled gravity pull, at a tenth of the rate
         // gravityForce itself decays.
-        velocity = Vector3.Lerp(velocity, Vector3.zero + (allowGravity ? gravityForce * gravityWeight : Vector3.zero), Time.deltaTime * .1f * gravityResetRate);
-        gravityForce = Vector3.Lerp(gravityForce, Vector3.zero, Time.deltaTime * 1 * gravityResetRate);
+        velocity = Vector3.Lerp(velocity, allowGravity ? gravityForce * gravityWeight : Vector3.zero, Time.deltaTime * .1f * gravityResetRate);
+        gravityForce = Vector3.Lerp(gravityForce, Vector3.zero, Time.deltaTime * gravityResetRate);
         map.transform.position -= velocity * Time.deltaTime;
 
-        orientCompass.transform.rotation = Quaternion.Lerp(orientCompass.transform.rotation, Quaternion.Euler(0, 0, 180 + Mathf.Atan2(velocity.z, velocity.x) * 57.29578F + player.transform.eulerAngles.y + 90), Time.deltaTime * 8);
+        orientCompass.transform.rotation = Quaternion.Lerp(orientCompass.transform.rotation, Quaternion.Euler(0, 0, 180 + Mathf.Atan2(velocity.z, velocity.x) * Mathf.Rad2Deg + player.transform.eulerAngles.y + 90), Time.deltaTime * 8);
 
         float power = Mathf.Clamp(velocity.magnitude, 0, arrowMaxY);
         float normalizedPower = power / arrowMaxY;
-        float transp = normalizedPower <= 0 ? 0 : normalizedPower;
-        arrow.color = new Color(arrow.color.r, arrow.color.g, arrow.color.b, transp);
+        float alpha = normalizedPower <= 0 ? 0 : normalizedPower;
+        arrow.color = new Color(arrow.color.r, arrow.color.g, arrow.color.b, alpha);
         velocityArrow.transform.localPosition = new Vector3(0, Mathf.Lerp(velocityArrow.transform.localPosition.y, power, Time.deltaTime * 5), 0);
         velocityArrow.transform.localScale = Vector3.Lerp(velocityArrow.transform.localScale, Vector3.one * .05f * Mathf.Clamp(power, 0, 50), Time.deltaTime * 5);
 
@@ -441,7 +441,7 @@ public class spaceship : MonoBehaviour
     }
 
     public bool showSigil = false;
-    protected void TriggerPlanetSigil(planet plan) {
+    protected void TriggerPlanetSigil(planet planet) {
         if (!lightsOn)
         {
             return;
@@ -449,12 +449,12 @@ public class spaceship : MonoBehaviour
         planetSigilTick = 0f;
         // The tick is reset before the null check, so a planet without a sigil still restarts the
         // fade timer.
-        Sprite spr = plan.GetSigil();
-        if (spr == null)
+        Sprite sigil = planet.GetSigil();
+        if (sigil == null)
         {
             return;
         }
-        planetSigil.sprite = spr;
+        planetSigil.sprite = sigil;
         showSigil = true;
         
     }
@@ -477,11 +477,11 @@ public class spaceship : MonoBehaviour
         {
             return Vector3.zero;
         }
-        float distSqr = PlanetDist(planet);
-        // distSqr / distSqr is 1, so this leaves the plain distance and the force scales with
+        float distance = PlanetDist(planet);
+        // distance / distance is 1, so this leaves the plain distance and the force scales with
         // direction / distance.
-        distSqr *= distSqr / distSqr;
-        return (6.67f * Mathf.Pow(10, -11) * mass * planet.Gravity) / distSqr / universalGravityReduction * (planet.transform.position - transform.position);
+        distance *= distance / distance;
+        return (6.67f * Mathf.Pow(10, -11) * mass * planet.Gravity) / distance / universalGravityReduction * (planet.transform.position - transform.position);
     }
     public void Push(Vector3 pos,float energy)
     {
