@@ -75,15 +75,15 @@ public class fpsplayer : MonoBehaviour
 	float baseGunCamFOV;
 	float baseLookDistance;
 
-	public void Disable(bool i = true)
+	public void Disable(bool disable = true)
 	{
-		LockShooting(i);
-		disabledPlayer = i;
-		CameraLook.enabled = BodyLook.enabled = !i;
+		LockShooting(disable);
+		disabledPlayer = disable;
+		CameraLook.enabled = BodyLook.enabled = !disable;
 	}
-	public void LockShooting(bool i)
+	public void LockShooting(bool locked)
 	{
-		shootLocked = i;
+		shootLocked = locked;
 	}
 	public void DampenSound(float cutoff, float resonance)
 	{
@@ -206,13 +206,11 @@ public class fpsplayer : MonoBehaviour
 		Cursor.lockState = CursorLockMode.Locked;
 		Cursor.visible = false;
 		
-		Image hB = hitmarkerBase;
-		Image hR = hitmarkerRotate;
-		hB.color = hR.color = new Color(1f,0f,0f, 0f);
+		hitmarkerBase.color = hitmarkerRotate.color = new Color(1f,0f,0f, 0f);
 		int iter = 0;
-		// KeyCode 48 to 57 are the top-row digit keys Alpha0 to Alpha9, mapped to 0 to 9.
+		// The top-row digit keys Alpha0 to Alpha9 are mapped to 0 to 9.
 		// WeaponChange subtracts one, so key 1 picks index 0 and key 0 gives -1.
-		for(int x = 48; x <= 57; x++)
+		for(int x = (int)KeyCode.Alpha0; x <= (int)KeyCode.Alpha9; x++)
 		{
 			numberKeys.Add((KeyCode)x, iter);
 			iter++;
@@ -283,16 +281,16 @@ public class fpsplayer : MonoBehaviour
 		// The first equipped weapon that has a planetscanner is kept, so scanning follows aiming
 		// even after switching away from it.
 		if (scannerWeapon == null && currentWeapon != null) {
-			planetscanner _currentWeapon = currentWeapon.GetComponent<planetscanner>();
-			if (_currentWeapon != null) {
-				scannerWeapon = _currentWeapon;
+			planetscanner scanner = currentWeapon.GetComponent<planetscanner>();
+			if (scanner != null) {
+				scannerWeapon = scanner;
 			}
 		}
 	}
-	public void TriggerSubtitle(string i)
+	public void TriggerSubtitle(string text)
 	{
 		subtitleTick = 0f;
-		subtitle.text = i;
+		subtitle.text = text;
 		subtitle.color = Color.white;
 	}
 	void Update()

@@ -52,13 +52,13 @@ public class reticle : MonoBehaviour
     }
 
 
-    public void TriggerAimAssists(bool i)
+    public void TriggerAimAssists(bool enable)
     {
-        aimAssist = (i)?1:0;
+        aimAssist = (enable)?1:0;
     }
 
-    public void HideReticle(bool i)
+    public void HideReticle(bool hide)
     {
-        hideReticle = i;
+        hideReticle = hide;
     }
 }
