@@ -340,7 +340,7 @@ public class mapgeneration : MonoBehaviour
                     if (GetMaze(i - 1, j) == 1)
                         part.transform.localRotation = Quaternion.Euler(-90, 90, 0);
                     if (GetMaze(i + 1, j) == 1)
-                        part.transform.localRotation = Quaternion.Euler(-90, 00, 0);
+                        part.transform.localRotation = Quaternion.Euler(-90, 0, 0);
 
                     if (GetMaze(i, j - 1) == 1)
                         part.transform.localRotation = Quaternion.Euler(-90, 90, 0);
@@ -452,19 +452,19 @@ public class mapgeneration : MonoBehaviour
                     if (newObj != null)
                     {
                         part = Instantiate(newObj);
-                        hallway op = part.GetComponent<hallway>();
+                        hallway newPart = part.GetComponent<hallway>();
                         // The list is shared with the old script, which is destroyed right after.
-                        op.neighbors = hallwayScripts[i, j].neighbors;
-                        op.pos = new Vector2Int(i, j);
+                        newPart.neighbors = hallwayScripts[i, j].neighbors;
+                        newPart.pos = new Vector2Int(i, j);
                         // From here the cell holds the prefab's mapID, so passes testing for 1
                         // treat it as no longer plain.
-                        Maze[i, j] = op.mapID;
-                        if (op.InitLight())
+                        Maze[i, j] = newPart.mapID;
+                        if (newPart.InitLight())
                         {
-                            litHallways.Add(op);
+                            litHallways.Add(newPart);
                         }
                         part.transform.localRotation = Quaternion.Euler(-90, angle, 0);
-                        part.transform.position = transform.position + ((new Vector3(i * op.size.x, 0, j * op.size.y)) - new Vector3(width, 0, height) * 2) + offset;
+                        part.transform.position = transform.position + ((new Vector3(i * newPart.size.x, 0, j * newPart.size.y)) - new Vector3(width, 0, height) * 2) + offset;
                         part.transform.SetParent(parts);
                         
 
@@ -474,7 +474,7 @@ public class mapgeneration : MonoBehaviour
                         DestroyImmediate(hallwayParts[i, j]);
 
                         hallwayParts[i, j] = part;
-                        hallwayScripts[i, j] = op;
+                        hallwayScripts[i, j] = newPart;
                     }
                 }
             }
@@ -512,7 +512,7 @@ public class mapgeneration : MonoBehaviour
                         // unless a neighbor is already doubled, so this pass never doubles two
                         // adjacent pieces.
                         bool random = UnityEngine.Random.Range(0f, 1f) <= 0.25f;
-                        bool brk = false;
+                        bool neighborDoubled = false;
                         if (random && hallwayScripts[i, j].neighbors.Count <= 2)
                         {
                             foreach (Vector2Int neighbor in hallwayScripts[i, j].neighbors)
@@ -520,9 +520,9 @@ public class mapgeneration : MonoBehaviour
                                 // Indices stay in range because neighbors were only recorded for
                                 // in-range cells; cleared cells hold null.
                                 if (hallwayScripts[i + neighbor.x, j + neighbor.y] != null && hallwayScripts[i + neighbor.x, j + neighbor.y].doubleScale)
-                                    brk = true;
+                                    neighborDoubled = true;
                             }
-                            if (!brk)
+                            if (!neighborDoubled)
                                 hallwayScripts[i, j].MakeBigger();
                         }
                     }
@@ -632,15 +632,15 @@ public class mapgeneration : MonoBehaviour
         // 12. An empty cell skips its column without retrying.
         for(int i = 1; i < Maze.GetUpperBound(0) - 1; i++)
         {
-            int randomI = UnityEngine.Random.Range(1, Maze.GetUpperBound(1) - 1);
+            int randomJ = UnityEngine.Random.Range(1, Maze.GetUpperBound(1) - 1);
             
             if(amountVendors >= maxVendorsOnMap)
                 break;
             
-            if(hallwayScripts[i, randomI] == null)
+            if(hallwayScripts[i, randomJ] == null)
                 continue;
             
-            SpawnInWall(weaponVendor, hallwayScripts[i, randomI], new Vector3(0, 0, -3));
+            SpawnInWall(weaponVendor, hallwayScripts[i, randomJ], new Vector3(0, 0, -3));
             amountVendors++;
         }
         #endregion
@@ -678,12 +678,12 @@ public class mapgeneration : MonoBehaviour
     /// </summary>
     public GameObject SpawnInMap(GameObject pref, hallway part, Vector3 offs)
     {
-        GameObject hallward = Instantiate(pref);
+        GameObject spawned = Instantiate(pref);
 
         part.hasCornerBeenReplaced = true;
-        hallward.transform.SetParent(part.bigCorner.transform.parent);
-        hallward.transform.localPosition = part.bigCorner.transform.localPosition + offs;
-        return hallward;
+        spawned.transform.SetParent(part.bigCorner.transform.parent);
+        spawned.transform.localPosition = part.bigCorner.transform.localPosition + offs;
+        return spawned;
     }
 
     public void SpawnInWall(GameObject pref, hallway wallpart, Vector3 offs)
@@ -693,25 +693,25 @@ public class mapgeneration : MonoBehaviour
         {
             return;
         }
-        GameObject hallward = Instantiate(pref);
+        GameObject spawned = Instantiate(pref);
 
         // A random wall is picked; the object is turned 180 degrees about that wall's up axis and
         // placed at offs in its local space.
         GameObject parent = wallpart.walls[UnityEngine.Random.Range(0, wallpart.walls.Length)];
-        hallward.transform.SetParent(parent.transform);
-        hallward.transform.localRotation = Quaternion.Euler(0, 180, 0);
+        spawned.transform.SetParent(parent.transform);
+        spawned.transform.localRotation = Quaternion.Euler(0, 180, 0);
 
-        hallward.transform.localPosition = offs;
+        spawned.transform.localPosition = offs;
     }
 
     public GameObject ReplaceInMap(GameObject pref, GameObject replace)
     {
-        GameObject hallward = Instantiate(pref);
-        hallward.transform.SetParent(replace.transform.parent);
-        hallward.transform.localPosition = replace.transform.localPosition;
+        GameObject spawned = Instantiate(pref);
+        spawned.transform.SetParent(replace.transform.parent);
+        spawned.transform.localPosition = replace.transform.localPosition;
         // Destroy is deferred to frame end, so the replaced object still exists until then.
         Destroy(replace);
-        return hallward;
+        return spawned;
     }
 
     public void SpawnPlayer()
@@ -733,25 +733,25 @@ public class mapgeneration : MonoBehaviour
         // The NPC paths over the same grid built in Start.
         n.GetComponent<AStar.AStarPath>().grid = mapGrid;
 
-        Vector3 player = Vector3.zero;
+        Vector3 spawnPos = Vector3.zero;
         // Integer Range excludes the top, so for a 15-cell grid the start is 0 to 9.
         int startI = UnityEngine.Random.Range(0, Maze.GetUpperBound(0) - 4);
         int startJ = UnityEngine.Random.Range(0, Maze.GetUpperBound(1) - 4);
         // Vector3.zero doubles as the not-yet-found marker, so the first plain piece found is kept.
-        for (int i = startI; i <= Maze.GetUpperBound(0) && player == Vector3.zero; i++)
+        for (int i = startI; i <= Maze.GetUpperBound(0) && spawnPos == Vector3.zero; i++)
         {
             for (int j = startJ; j <= Maze.GetUpperBound(1); j++)
             {
                 if (Maze[i, j] == 1)
                 {
-                    player = hallwayParts[i, j].transform.position;
+                    spawnPos = hallwayParts[i, j].transform.position;
                     break;
                 }
             }
         }
         // Spawns 2 units above the chosen piece; if no plain piece is found it uses the world
         // origin plus 2 up.
-        currentNPC.transform.position = player + Vector3.up * 2;
+        currentNPC.transform.position = spawnPos + Vector3.up * 2;
         // The next delay is 3, 4 or 5 seconds.
         npcSpawnDelay = UnityEngine.Random.Range(3, 6);
     }
@@ -801,12 +801,12 @@ public class mapgeneration : MonoBehaviour
         return (validNeighbors);
     }
 
-    private bool HasThreeWallsIntact(Vector2 Vector2ToCheck)
+    private bool HasThreeWallsIntact(Vector2 tileToCheck)
     {
         int intactWallCounter = 0;
         foreach (Vector2 offset in offsets)
         {
-            Vector2 toCheck = new Vector2(Vector2ToCheck.x + offset.x, Vector2ToCheck.y + offset.y);
+            Vector2 toCheck = new Vector2(tileToCheck.x + offset.x, tileToCheck.y + offset.y);
             // Cells outside the grid do not count as walls, so a cell on the outer edge has at
             // most three.
             if (IsInside(toCheck) && Maze[(int)toCheck.x, (int)toCheck.y] == 1)
