@@ -30,14 +30,13 @@ public class AmbientNoise : MonoBehaviour
     public float phase;
     private float sweep;
 
-    [HideInInspector]
     // This method works in real time, so we don't create any new variables here (don't want to tax the GC)
     void OnAudioFilterRead(float[] data, int channels)
     {
         // Slow ±8 Hz wobble on the tone, driven by the time copied in Update.
         float sweepMod = Mathf.Sin(time * 1.2f) * 8;
 
-        double noifAmt = 0;
+        double noiseAmt = 0;
         double oscAmt = 0;
 
         // Increment our phase so that the tone follows a sine wave
@@ -46,7 +45,7 @@ public class AmbientNoise : MonoBehaviour
         for (int sample_idx = 0; sample_idx < data.Length; sample_idx++)
         {
             // Calculate our background noise. This is just random values being pumped out.
-            noifAmt = noiseRatio * (rand.NextDouble() * 2.0 - 1.0 + offset) * gain;
+            noiseAmt = noiseRatio * (rand.NextDouble() * 2.0 - 1.0 + offset) * gain;
 
             phase += increment;
             sweep++;
@@ -56,7 +55,7 @@ public class AmbientNoise : MonoBehaviour
 
             oscAmt = (1f - noiseRatio) * (gain * Mathf.Sin(phase));
 
-            data[sample_idx] = (float)(noifAmt + oscAmt); // Left channel
+            data[sample_idx] = (float)(noiseAmt + oscAmt); // Left channel
 
             // Stereo samples are interleaved, so both slots get the same value and the index skips
             // the right one.

@@ -38,7 +38,7 @@ public class Blackhole : MonoBehaviour
     /// </summary>
     float tick, waitTick, bulletAccretion;
 
-    Vector3 preDistance;
+    Vector3 shipPosition;
 
     void Start()
     {
@@ -55,10 +55,10 @@ public class Blackhole : MonoBehaviour
         material.SetFloat("_RingRadius", 1);
 
         planet.affectGravity = false;
-        preDistance = spaceship.transform.position;
+        shipPosition = spaceship.transform.position;
 
         // The spaceship keeps its position, and this moves map onto it.
-        spaceship.transform.position = map.transform.position = preDistance;
+        spaceship.transform.position = map.transform.position = shipPosition;
     }
     void Update()
     {
@@ -99,35 +99,35 @@ public class Blackhole : MonoBehaviour
       
         // Entries are removed only in physics callbacks, never during this loop, where changing
         // the dictionary would throw.
-        foreach(var rigidbody in capturedRigidbodies)
+        foreach(var captured in capturedRigidbodies)
         {
-            if (rigidbody.Value.timer > 0)
-                rigidbody.Value.timer -= Time.deltaTime;
+            if (captured.Value.timer > 0)
+                captured.Value.timer -= Time.deltaTime;
             else
             {
-                rigidbody.Value.Rigidbody.isKinematic = false;
+                captured.Value.Rigidbody.isKinematic = false;
             }
         }
     }
-    public void Inflate(float fact)
+    public void Inflate(float amount)
     {
         // A tenth of the input is added, so Inflate(100) raises the ring target by 10.
-        bulletAccretion += fact/10;
+        bulletAccretion += amount/10;
     }
     void OnTriggerStay(Collider col)
     {
         if(col.gameObject.tag == "Bolt")
         {
             // Bolts get a physics force, so heavier ones are pulled less.
-            Vector3 addforce = (transform.position - col.transform.position).normalized * 1500;
-            col.attachedRigidbody.AddForce(addforce);
+            Vector3 pull = (transform.position - col.transform.position).normalized * 1500;
+            col.attachedRigidbody.AddForce(pull);
         }
         else if (col.gameObject.tag == "NPCShip")
         {
             // Ships are moved directly toward the centre at 2500 units per second, outside the
             // physics solver.
-            Vector3 addforce = (transform.position - col.transform.position).normalized * 2500;
-            col.transform.position += addforce * Time.deltaTime;   
+            Vector3 pull = (transform.position - col.transform.position).normalized * 2500;
+            col.transform.position += pull * Time.deltaTime;   
         }
     }
     void OnTriggerEnter(Collider col)

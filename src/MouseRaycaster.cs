@@ -15,9 +15,9 @@ public class MouseRaycaster : MonoBehaviour {
         {
             if ((hit.transform.position - transform.position).magnitude < scanDistance && hit.transform.tag == "NPC")
             {
-                HighlightOnMouse high = hit.transform.GetComponent<HighlightOnMouse>();
-                if (high != null)
-                    high.Highlight();
+                HighlightOnMouse highlight = hit.transform.GetComponent<HighlightOnMouse>();
+                if (highlight != null)
+                    highlight.Highlight();
             }
         }
 	}

@@ -105,11 +105,11 @@ public class hallway : MonoBehaviour
     {
         // Flattened onto the XZ plane and snapped to whole steps, e.g. (3, 4) gives (0.6, 0, 0.8)
         // and rounds to (1, 0, 1).
-        Vector3Int dirc = Vector3Int.RoundToInt(new Vector3(dir.x, 0, dir.y).normalized);
+        Vector3Int direction = Vector3Int.RoundToInt(new Vector3(dir.x, 0, dir.y).normalized);
 
         foreach (thruster t in thrusters)
         {
-            t.orientation = dirc;
+            t.orientation = direction;
         }
     }
 

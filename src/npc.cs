@@ -54,10 +54,10 @@ public class npc : MonoBehaviour
 		}
 
 		// An unmarked marker sinks one unit and shrinks to zero, instead of being switched off.
-		Vector3 markerP = marked ? markerBasePos : (markerBasePos - Vector3.up);
-		Vector3 markerS = marked ? markerBaseScale : Vector3.zero;
-		marker.transform.localPosition = Vector3.Lerp(marker.transform.localPosition,  markerP, Time.deltaTime * 6);
-		marker.transform.localScale = Vector3.Lerp(marker.transform.localScale,  markerS, Time.deltaTime * 3);
+		Vector3 markerPos = marked ? markerBasePos : (markerBasePos - Vector3.up);
+		Vector3 markerScale = marked ? markerBaseScale : Vector3.zero;
+		marker.transform.localPosition = Vector3.Lerp(marker.transform.localPosition,  markerPos, Time.deltaTime * 6);
+		marker.transform.localScale = Vector3.Lerp(marker.transform.localScale,  markerScale, Time.deltaTime * 3);
 
 		animator.SetBool("sprinting", isRunning);
 		animator.SetBool("aiming", aiming);

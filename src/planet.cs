@@ -61,13 +61,13 @@ public class planet : MonoBehaviour
     /// </summary>
     public OrbitEffect GetCurrentOrbitEffect(float dist)
     {
-        OrbitEffect def = null;
+        OrbitEffect current = null;
         foreach (KeyValuePair<float, OrbitEffect> ef in effectByDistance)
         {
             if (ef.Key > dist)
-                def = ef.Value;
+                current = ef.Value;
         }
-        return def;
+        return current;
     }
     // Use this for initialization
     void Start()

@@ -25,15 +25,15 @@ public class shadereffector : MonoBehaviour
         Color color = planet.overlayColor;
         // Example: dist 550 gives 1, so shake magnitude 6 and speed 4. At dist 27.5 or less it
         // caps at 20, giving magnitude 2400 and speed 1600.
-        float fov = Mathf.Clamp(1 / dist * 550, 0, 20);
+        float shake = Mathf.Clamp(1 / dist * 550, 0, 20);
         if (player != null)
-            player.ScreenShake(fov * fov * 6, fov * fov * 4);
+            player.ScreenShake(shake * shake * 6, shake * shake * 4);
 
         if (planet.overlayEffect)
         {
             // Alpha is 100000/dist², full at about 316 or closer. At dist 1000 it is 0.1.
-            float i = Mathf.Clamp(1 / (dist * dist) * 100000, 0, 1);
-            colorOverlay.color = Color.Lerp(colorOverlay.color, new Color(color.r, color.g, color.b, i), Time.deltaTime * 4);
+            float alpha = Mathf.Clamp(1 / (dist * dist) * 100000, 0, 1);
+            colorOverlay.color = Color.Lerp(colorOverlay.color, new Color(color.r, color.g, color.b, alpha), Time.deltaTime * 4);
         }
         if (currentEffect != null)
         {
@@ -42,20 +42,20 @@ public class shadereffector : MonoBehaviour
                 if (script == null)
                     continue;
 
-                script.enabled = currentEffect != null;
-                if (script is BWEffect)
+                script.enabled = true;
+                if (script is BWEffect bwEffect)
                 {
                     // Both effects scale as 500/dist. BW intensity caps at 1.3, and the bleeding
                     // shift never goes below 0.5.
                     float intensity = Mathf.Clamp(1 / dist * 500, 0, 1.3f);
-                    (script as BWEffect).intensity = Mathf.Lerp((script as BWEffect).intensity, intensity, Time.deltaTime * 4);
+                    bwEffect.intensity = Mathf.Lerp(bwEffect.intensity, intensity, Time.deltaTime * 4);
                 }
-                else if (script is ShaderEffect_BleedingColors)
+                else if (script is ShaderEffect_BleedingColors bleedingColors)
                 {
                     float intensity = Mathf.Clamp(1 / dist * 500, 0, 20);
                     float shift = Mathf.Clamp(1 / dist * 500, 0.5f, 5.6f);
-                    (script as ShaderEffect_BleedingColors).intensity = Mathf.Lerp((script as ShaderEffect_BleedingColors).intensity, intensity, Time.deltaTime * 4);
-                    (script as ShaderEffect_BleedingColors).shift = Mathf.Lerp((script as ShaderEffect_BleedingColors).shift, shift, Time.deltaTime * 4);
+                    bleedingColors.intensity = Mathf.Lerp(bleedingColors.intensity, intensity, Time.deltaTime * 4);
+                    bleedingColors.shift = Mathf.Lerp(bleedingColors.shift, shift, Time.deltaTime * 4);
                 }
             }
         }

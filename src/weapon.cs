@@ -104,24 +104,23 @@ public class weapon : MonoBehaviour {
 	Vector3 GetOppositeDirectionVector(Vector3 val){
 		// For each component, 0 becomes 1 and any nonzero value becomes 0. For example, (0,0,1)
 		// gives (1,1,0). Used as a mask for every axis except the knockback axis.
-		Vector3 cur = val;
-		Vector3 values = cur;
-		if (cur.x == 0) {
+		Vector3 values = val;
+		if (val.x == 0) {
 			values.x = 1;
 		}
-		else if (Mathf.Abs(cur.x) > 0) {
+		else if (Mathf.Abs(val.x) > 0) {
 			values.x = 0;
 		}
-		if (cur.y == 0) {
+		if (val.y == 0) {
 			values.y = 1;
 		}
-		else if (Mathf.Abs(cur.y) > 0) {
+		else if (Mathf.Abs(val.y) > 0) {
 			values.y = 0;
 		}
-		if (cur.z == 0) {
+		if (val.z == 0) {
 			values.z = 1;
 		}
-		else if (Mathf.Abs(cur.z) > 0) {
+		else if (Mathf.Abs(val.z) > 0) {
 			values.z = 0;
 		}
 		return values;
@@ -140,10 +139,10 @@ public class weapon : MonoBehaviour {
 		Transform pos = bulletFirePos;
 		foreach(GameObject par in fireParticle){
             //make particle
-    		GameObject tr = GameObject.Instantiate(par);
-    		tr.transform.SetParent(pos,false);
-    		tr.transform.localPosition = par.transform.localPosition;
-            tr.transform.localEulerAngles = par.transform.eulerAngles;
+    		GameObject particle = GameObject.Instantiate(par);
+    		particle.transform.SetParent(pos,false);
+    		particle.transform.localPosition = par.transform.localPosition;
+            particle.transform.localEulerAngles = par.transform.eulerAngles;
 		}
 		//bullet
 		//make bullet
@@ -190,10 +189,10 @@ public class weapon : MonoBehaviour {
         //particle
 		foreach(GameObject par in fireParticle){
             //make particle
-    		GameObject tr = GameObject.Instantiate(par);
-    		tr.transform.SetParent(pos,false);
-    		tr.transform.localPosition = par.transform.localPosition;
-            tr.transform.localEulerAngles = par.transform.eulerAngles;
+    		GameObject particle = GameObject.Instantiate(par);
+    		particle.transform.SetParent(pos,false);
+    		particle.transform.localPosition = par.transform.localPosition;
+            particle.transform.localEulerAngles = par.transform.eulerAngles;
 		}
         //bullet
 		//make bullet
@@ -237,10 +236,10 @@ public class weapon : MonoBehaviour {
             shootAfterDelay=true;
             canShoot = false;
             fireTick = fireDelay;
-            GameObject tr = GameObject.Instantiate(chargeParticle);
-    		tr.transform.SetParent(bulletFirePos,false);
-    		tr.transform.localPosition = chargeParticle.transform.localPosition;
-            tr.transform.localEulerAngles = chargeParticle.transform.eulerAngles;
+            GameObject particle = GameObject.Instantiate(chargeParticle);
+    		particle.transform.SetParent(bulletFirePos,false);
+    		particle.transform.localPosition = chargeParticle.transform.localPosition;
+            particle.transform.localEulerAngles = chargeParticle.transform.eulerAngles;
             return;
         }
         
@@ -253,15 +252,15 @@ public class weapon : MonoBehaviour {
         //particle
 		foreach(GameObject par in fireParticle){
             //make particle
-    		GameObject tr = GameObject.Instantiate(par);
+    		GameObject particle = GameObject.Instantiate(par);
     		// Parents the particles to the player in world space and simulates them in
     		// player.ship's space, so muzzle effects follow a moving vessel instead of trailing
     		// behind.
-    		tr.transform.SetParent(player.transform,true);
-    		tr.transform.position = pos.position;
-            tr.transform.rotation = Quaternion.identity;
+    		particle.transform.SetParent(player.transform,true);
+    		particle.transform.position = pos.position;
+            particle.transform.rotation = Quaternion.identity;
             //if it's in move
-            foreach (var item in tr.GetComponentsInChildren<ParticleSystem>())
+            foreach (var item in particle.GetComponentsInChildren<ParticleSystem>())
             {
                 ParticleSystem.MainModule settings = item.main;
                 settings.customSimulationSpace = player.ship;

@@ -10,7 +10,7 @@ public class weaponvendor : MonoBehaviour
     public GameObject[] weapons;
 
     weapon currentGun;
-    bool inViscinity = false;
+    bool inVicinity = false;
     bool gunPickedUp = true;
     bool closed = true;
 
@@ -51,7 +51,7 @@ public class weaponvendor : MonoBehaviour
             machineTextDelay -= Time.deltaTime;
         }
 
-        if (inViscinity && player!=null)
+        if (inVicinity && player!=null)
         {
             if (isRaffling)
             {
@@ -72,7 +72,7 @@ public class weaponvendor : MonoBehaviour
             rotateSpeedTarget = 0;
         }
         rotateSpeed = Mathf.Lerp(rotateSpeed, rotateSpeedTarget, Time.deltaTime * 2f);
-        light.intensity = Mathf.Lerp(light.intensity, ((inViscinity && player != null) || isRaffling || !gunPickedUp) ? .55f : 0, Time.deltaTime * 3);
+        light.intensity = Mathf.Lerp(light.intensity, ((inVicinity && player != null) || isRaffling || !gunPickedUp) ? .55f : 0, Time.deltaTime * 3);
 
         // The wobble scale only plays while rafflingTime is within rafflingDelay; after that the
         // machine eases back to normal size.
@@ -127,7 +127,7 @@ public class weaponvendor : MonoBehaviour
                 PickupGun();
             }
         }
-        if (inViscinity && player != null && !isRaffling && gunPickedUp)
+        if (inVicinity && player != null && !isRaffling && gunPickedUp)
         {
             player.SetActionText("<size='145'><color='#FF0000'>E</color></size> for Weapon Dispenser", 4);
             if (Input.GetKeyUp(KeyCode.E) && pressDelay <= 0)
@@ -199,7 +199,7 @@ public class weaponvendor : MonoBehaviour
     {
         if (col.tag == "Player")
         {
-            inViscinity = true;
+            inVicinity = true;
             // Only the first player entering is tracked, and the intro text plays only when none
             // was held.
             if (player==null)
@@ -213,7 +213,7 @@ public class weaponvendor : MonoBehaviour
     {
         if (col.tag == "Player")
         {
-            inViscinity = false;
+            inVicinity = false;
             if (player==col.GetComponent<fpsplayer>())
             {
                 player = null;
